@@ -1,0 +1,13 @@
+namespace Ixdelia.BendMaster.Infrastructure.Enums
+{
+    /// <summary>
+    /// Nullable in IBendingMachine, so null comes before any of these values, Unknown included.
+    /// </summary>
+    public enum BendingMachineStatus
+    {
+        Running,
+        Stopped,
+        Error,
+        Unknown
+    }
+}

@@ -1,0 +1,51 @@
+using Prism.Mvvm;
+using System;
+
+namespace Ixdelia.BendMaster.Infrastructure.Enums
+{
+    public enum SegmentType
+    {
+        Move,//无弯，只有直段长
+        ModifyAngle,//改变角度
+        ModifyLength//改变直段长
+    }
+
+    /// <summary>
+    /// Bindable straight segment used for segment editing; every setter raises change notification.
+    /// </summary>
+    public class MoudleSegment:BindableBase
+    {
+        double _Length;
+        /// <summary>
+        /// 直段长度
+        /// </summary>
+        public double Length { get => _Length; set=>SetProperty(ref _Length,value); }
+
+        SegmentType _Type;
+        /// <summary>
+        /// 直段种类
+        /// </summary>
+        public SegmentType Type { get => _Type; set => SetProperty(ref _Type, value); }
+
+        int _Count;
+        /// <summary>
+        /// 重复片数
+        /// </summary>
+        public int Count { get => _Count; set => SetProperty(ref _Count, value); }
+
+        public MoudleSegment()
+        {
+
+        }
+        /// <summary>
+        /// Properties are set through their setters, so notification fires even during
+        /// construction.
+        /// </summary>
+        public MoudleSegment(double l,SegmentType t,int c)
+        {
+            Length = l;
+            Type = t;
+            Count = c;
+        }
+    }
+}

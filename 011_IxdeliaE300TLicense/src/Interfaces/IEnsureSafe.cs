@@ -1,0 +1,7 @@
+namespace Ixdelia.E300T.License.Interfaces
+{
+    public interface IEnsureSafe
+    {
+        bool VerifyLicense();
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ixdelia.E300T.TimeLockTool
+{
+    public enum PasswordState
+    {
+        Using,
+        Used,
+        UnUsed,
+    }
+}
