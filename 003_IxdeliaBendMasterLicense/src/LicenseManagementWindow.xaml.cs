@@ -1,4 +1,4 @@
-using Ixdelia.BendMaster.Safe;
+using Ixdelia.E300T.Safe;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -66,7 +66,7 @@ namespace Ixdelia.BendMaster.License
                     var str = System.Text.Encoding.UTF8.GetString(AES.Decrypt(data, SystemSetting.SafeKey));
                     string board = HardwareHelper.GetBoradNo();
                     string cpu = HardwareHelper.GetCpu()?.ToString();
-                    if (str == board + cpu + "BendMasterLicense")
+                    if (str == board + cpu + "BendMaster")
                     {
                         var dlgname = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "//" + System.IO.Path.GetFileName(filename);
                         System.IO.File.Copy(filename, dlgname, true);

@@ -56,7 +56,9 @@ namespace E300TLauncher
                 var psi = new ProcessStartInfo
                 {
                     FileName = @"E300T.exe",
-                    WorkingDirectory = @"C:\E300T"
+                    WorkingDirectory = @"C:\E300T",
+                    // Only the shell looks for FileName in WorkingDirectory.
+                    UseShellExecute = true
                 };
 
                 Process.Start(psi);

@@ -1,5 +1,5 @@
 using Ixdelia.BendMaster.License.Interfaces;
-using Ixdelia.BendMaster.Safe;
+using Ixdelia.E300T.Safe;
 using System;
 using System.IO;
 using System.Linq;

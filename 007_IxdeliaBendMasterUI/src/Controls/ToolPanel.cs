@@ -151,7 +151,7 @@ namespace Ixdelia.BendMaster.UI.Controls
                 foreach (Models.ToolModel tool in e.NewItems)
                 {
                     tool.PropertyChanged += OnToolModelPropertyChanged;
-                    if (tool.Type == ToolType.Block)
+                    if (tool.Type == ToolType.Punch)
                     {
                         Tool myTool = new Tool();
                         myTool.ToolData = tool;
