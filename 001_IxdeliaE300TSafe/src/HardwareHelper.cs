@@ -90,4 +90,17 @@ public class HardwareHelper
         return id;
 
     }
+    public static string GetdiskSerialNumber()
+    {
+        // 检查操作系统是否为Windows
+        if (!OperatingSystem.IsWindows())
+        {
+            throw new PlatformNotSupportedException("This method is only supported on Windows.");
+        }
+
+        Process process=Process.Start(new ProcessStartInfo("wmic", "diskdrive get SerialNumber") { RedirectStandardOutput = true, UseShellExecute = false, CreateNoWindow = true });
+        string output=process.StandardOutput.ReadToEnd();
+        process.WaitForExit();
+        return output.Replace(" ", "").Trim().Split(new[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries)[1]; // 第二行是第一块硬盘的序列号
+    }
 }
