@@ -6,7 +6,7 @@ using System.Windows.Data;
 namespace Ixdelia.BendMaster.Infrastructure.Conveters
 {
     /// <summary>
-    /// Converts force for display: tons pass through unchanged, other units divide by 9.81.
+    /// Converts force for display: kN pass through unchanged, other units divide by 9.81.
     /// </summary>
     public class PressureUnitCalculateConveter : IValueConverter
     {
@@ -14,7 +14,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
         {
             if (parameter is PressureUnit unit)
             {
-                if (unit == PressureUnit.Ton)
+                if (unit == PressureUnit.kN)
                 {
                     return value;
                 }
@@ -34,7 +34,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
             }
             if (parameter is PressureUnit unit)
             {
-                if (unit == PressureUnit.Ton)
+                if (unit == PressureUnit.kN)
                 {
                     return value;
                 }

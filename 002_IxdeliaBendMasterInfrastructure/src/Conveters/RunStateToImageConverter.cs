@@ -18,11 +18,11 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
             {
                 switch ((RobotStatus)value)
                 {
-                    case RobotStatus.running:
+                    case RobotStatus.Running:
                         return Application.Current.TryFindResource("___35DrawingImage");
-                    case RobotStatus.paused:
+                    case RobotStatus.Paused:
                         return Application.Current.TryFindResource("PausedDrawingImage");
-                    case RobotStatus.stopped:
+                    case RobotStatus.Stopped:
                         return Application.Current.TryFindResource("stopDrawingImage");
                 }
             }

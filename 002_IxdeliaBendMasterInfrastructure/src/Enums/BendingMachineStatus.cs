@@ -5,8 +5,9 @@ namespace Ixdelia.BendMaster.Infrastructure.Enums
     /// </summary>
     public enum BendingMachineStatus
     {
-        Running,
-        Stopped,
+        MachineRun,
+        MachinePause,
+        MachineStop,
         Error,
         Unknown
     }

@@ -3,13 +3,6 @@ using System;
 
 namespace Ixdelia.BendMaster.Infrastructure.Enums
 {
-    public enum SegmentType
-    {
-        Move,//无弯，只有直段长
-        ModifyAngle,//改变角度
-        ModifyLength//改变直段长
-    }
-
     /// <summary>
     /// Bindable straight segment used for segment editing; every setter raises change notification.
     /// </summary>

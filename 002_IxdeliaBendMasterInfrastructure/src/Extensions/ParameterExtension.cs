@@ -297,7 +297,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Extensions
         {
             return new Action<string, UpdateParameterType>((str, type) =>
             {
-                if (type == UpdateParameterType.GravityCompensation)
+                if (type == UpdateParameterType.FromOtherParemeter)
                 {
                     Func<double> getCalculateValueAction = param.GetCalculateValue;
                     // With no calculator attached, the gravity update leaves the parameter
@@ -320,7 +320,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Extensions
                         : converter.ConvertBack((object)updateValue, (Type)null, converterParameter, (System.Globalization.CultureInfo)null);
                     // If the entered value matches the calculated one, the calculated value is
                     // kept and flagged as shown, so later reads use CalculateValue.
-                    if (param.CalculateValue != null && Methods.IsClose<object>(param.CalculateValue, backValue))
+                    if (param.CalculateValue != null && Methods.IsClose(param.CalculateValue, backValue))
                     {
                         param.ShowCalculateValue = true;
                         param.Value = param.CalculateValue;

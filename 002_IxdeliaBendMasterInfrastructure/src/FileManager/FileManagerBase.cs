@@ -5,7 +5,7 @@ using System.IO;
 using NLog;
 using Ixdelia.BendMaster.Infrastructure.Interfaces;
 using Ixdelia.BendMaster.Infrastructure.Models;
-using Ixdelia.BendMaster.Safe;
+using Ixdelia.E300T.Safe;
 using Ixdelia.BendMaster.UI;
 
 namespace Ixdelia.BendMaster.Infrastructure.FileManager

@@ -1,5 +1,5 @@
 using Ixdelia.BendMaster.Infrastructure.Interfaces;
-using Ixdelia.BendMaster.Safe;
+using Ixdelia.E300T.Safe;
 using Newtonsoft.Json;
 using System;
 using System.IO;

@@ -68,7 +68,7 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
                                 switch (res.Item2)
                                 {
                                     case OperationType.Add:
-                                    case OperationType.Update:
+                                    case OperationType.Edit:
                                         _prox.Save(res.Item1);
                                         break;
 

@@ -86,7 +86,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             // result is always a bending-machine alarm.
             foreach (var item in list)
             {
-                item.Device = DeviceType.BendMachine;
+                item.Device = DeviceType.E300t;
             }
             return list;
         }

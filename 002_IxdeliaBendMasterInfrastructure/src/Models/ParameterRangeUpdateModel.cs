@@ -23,7 +23,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public static ParameterRangeUpdateModel Instance { get; } = new ParameterRangeUpdateModel();
 
 
-        [Parameter(ParameterCommand.Y_sAxisYParZ_AxisMax, isReadOnly: true, isSave: false, isSystem: false, true)]
+        [Parameter(ParameterCommand.Y_sAxisYParZ_AxisMax, true, false, false, true)]
         [UpdateRange(UpdateRangeType.Max, true,
             ParameterCommand.DestPosY1_0,
             ParameterCommand.EB_DestPosY1,
@@ -31,7 +31,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             ParameterCommand.EB_DestPosY2)]
         public Parameter YMax { get; set; }
 
-        [Parameter(ParameterCommand.Y_sAxisYParZ_AxisMin, isReadOnly: true, isSave: false, isSystem: false, true)]
+        [Parameter(ParameterCommand.Y_sAxisYParZ_AxisMin, true, false, false, true)]
         [UpdateRange(UpdateRangeType.Min, true,
             ParameterCommand.DestPosY1_0,
             ParameterCommand.EB_DestPosY1,

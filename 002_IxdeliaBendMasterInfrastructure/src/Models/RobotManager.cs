@@ -313,19 +313,19 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             string currSystemCoord = null;
             E_CoordType_CLI Coord;
             Coord = obj.E_GetJogCoord();
-            if (Coord == E_CoordType_CLI.E_COORD_JOINT)
+            if (Coord == E_CoordType_CLI.axisCoord)
             {
                 currSystemCoord = "关节坐标";
             }
-            else if (Coord == E_CoordType_CLI.E_COORD_WORLD)
+            else if (Coord == E_CoordType_CLI.worldCoord)
             {
                 currSystemCoord = "世界坐标";
             }
-            else if (Coord == E_CoordType_CLI.E_COORD_TOOL)
+            else if (Coord == E_CoordType_CLI.toolCoord)
             {
                 currSystemCoord = "工具坐标";
             }
-            else if (Coord == E_CoordType_CLI.E_COORD_USER)
+            else if (Coord == E_CoordType_CLI.usrCoord)
             {
                 currSystemCoord = "用户坐标";
             }
@@ -344,7 +344,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> GetFingerBaseAndCurdata(int FingerCurIO)
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(FingerCurIO, E_IOType_CLI.E_IO_MULTI_IN, 2, ref IOValue);
+            obj.E_GetIOValue(FingerCurIO, E_IOType_CLI.AI, 2, ref IOValue);
             return IOValue;
         }
         /// <summary>
@@ -354,7 +354,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> DICheck(int count)
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_INPUT, count, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.DI, count, ref IOValue);
             return IOValue;
         }
         /// <summary>
@@ -364,7 +364,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> DOCheck(int count)
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_OUTPUT, count, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.DO, count, ref IOValue);
             return IOValue;
         }
         /// <summary>
@@ -374,7 +374,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> AICheck(int count)
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_MULTI_IN, count, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.AI, count, ref IOValue);
             return IOValue;
         }
 
@@ -385,7 +385,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> SimAICheck(int count)
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_MULTIIN_SIM, count, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.SIM_AI, count, ref IOValue);
             return IOValue;
         }
 
@@ -396,7 +396,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> SImAOCheck(int count)
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_MULTIOUT_SIM, count, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.SIM_AO, count, ref IOValue);
             return IOValue;
         }
         /// <summary>
@@ -406,7 +406,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> SimDICheck(int count)
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_INPUT_SIM, count, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.SIM_DI, count, ref IOValue);
             return IOValue;
         }
 
@@ -417,7 +417,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> SimDOCheck(int count)
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_OUTPUT_SIM, count, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.SIM_DO, count, ref IOValue);
             return IOValue;
         }
 
@@ -430,31 +430,31 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <returns></returns>
         public bool SetIOValue(int IOIndex, string IOType, List<double> dataIn)
         {
-            // A type string not listed here falls back to digital input (E_IO_INPUT). Matching is
+            // A type string not listed here falls back to digital input (DI). Matching is
             // case-sensitive.
-            E_IOType_CLI EIOType = E_IOType_CLI.E_IO_INPUT;
+            E_IOType_CLI EIOType = E_IOType_CLI.DI;
             switch (IOType)
             {
                 case "DI":
-                    EIOType = E_IOType_CLI.E_IO_INPUT;
+                    EIOType = E_IOType_CLI.DI;
                     break;
                 case "DO":
-                    EIOType = E_IOType_CLI.E_IO_OUTPUT;
+                    EIOType = E_IOType_CLI.DO;
                     break;
                 case "AI":
-                    EIOType = E_IOType_CLI.E_IO_MULTI_IN;
+                    EIOType = E_IOType_CLI.AI;
                     break;
                 case "SimDI":
-                    EIOType = E_IOType_CLI.E_IO_INPUT_SIM;
+                    EIOType = E_IOType_CLI.SIM_DI;
                     break;
                 case "SimDO":
-                    EIOType = E_IOType_CLI.E_IO_OUTPUT_SIM;
+                    EIOType = E_IOType_CLI.SIM_DO;
                     break;
                 case "SimAI":
-                    EIOType = E_IOType_CLI.E_IO_MULTIIN_SIM;
+                    EIOType = E_IOType_CLI.SIM_AI;
                     break;
                 case "SimAO":
-                    EIOType = E_IOType_CLI.E_IO_MULTIOUT_SIM;
+                    EIOType = E_IOType_CLI.SIM_AO;
                     break;
             }
             //set the robot IO value
@@ -468,7 +468,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         {
             List<double> dataIn = new List<double> { 1 };
             // Writes 1 to simulated output 10. ReadCycleStop reads that same output back.
-            obj.E_SetIOValue(10, E_IOType_CLI.E_IO_OUTPUT_SIM, dataIn);
+            obj.E_SetIOValue(10, E_IOType_CLI.SIM_DO, dataIn);
         }
 
         /// <summary>
@@ -478,7 +478,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> ReadCycleStop()
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(10, E_IOType_CLI.E_IO_OUTPUT_SIM, 1, ref IOValue);
+            obj.E_GetIOValue(10, E_IOType_CLI.SIM_DO, 1, ref IOValue);
             return IOValue;
         }
 
@@ -524,13 +524,13 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             switch (SystemModeChoose)
             {
                 case 0:
-                    obj.E_SetSysMode(E_SysModeType_CLI.E_SYS_MAN);
+                    obj.E_SetSysMode(E_SysModeType_CLI.manualMode);
                     break;
                 case 1:
-                    obj.E_SetSysMode(E_SysModeType_CLI.E_SYS_AUTO);
+                    obj.E_SetSysMode(E_SysModeType_CLI.autoMode);
                     break;
                 case 2:
-                    obj.E_SetSysMode(E_SysModeType_CLI.E_SYS_AUTO_INTERNAL);
+                    obj.E_SetSysMode(E_SysModeType_CLI.remoteMode);
                     break;
             }
 
@@ -545,14 +545,14 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             switch (motionMode)
             {
                 case MotionMode.step:
-                    obj.E_SetRunMode(E_RunModeType_CLI.E_RUN_STEP);
+                    obj.E_SetRunMode(E_RunModeType_CLI.step);
                     break;
-                case MotionMode.keep:
-                    obj.E_SetRunMode(E_RunModeType_CLI.E_RUN_KEEP);
+                case MotionMode.sustain:
+                    obj.E_SetRunMode(E_RunModeType_CLI.sustain);
                     break;
                 // Any value other than step or keep falls back to step mode.
                 default:
-                    obj.E_SetRunMode(E_RunModeType_CLI.E_RUN_STEP);
+                    obj.E_SetRunMode(E_RunModeType_CLI.step);
                     break;
             }
         }
@@ -583,7 +583,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             string RunTimeFlag = string.Empty;
 
             // The name parameter is not used. The variable "WorkPieceTime" is always read.
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, "WorkPieceTime", E_ScopeType_CLI.E_ScopeLocal, ref RunTimeFlag);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, "WorkPieceTime", E_ScopeType_CLI.local, ref RunTimeFlag);
 
             return RunTimeFlag;
         }
@@ -598,8 +598,8 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             string RunTime = string.Empty;
             // Reading the process time also resets the WorkPieceTime flag to "false". Calling this
             // twice therefore loses the flag's earlier state.
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, "WorkPieceProcessTime", E_ScopeType_CLI.E_ScopeLocal, ref RunTime);
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, "WorkPieceTime", "false", E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, "WorkPieceProcessTime", E_ScopeType_CLI.local, ref RunTime);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, "WorkPieceTime", "false", E_ScopeType_CLI.local);
             return RunTime;
         }
 
@@ -611,7 +611,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public string GetRemainingBlankFlag(string name = "WorkPieceRead")
         {
             string BlankFlag = string.Empty;
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, name, E_ScopeType_CLI.E_ScopeLocal, ref BlankFlag);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, name, E_ScopeType_CLI.local, ref BlankFlag);
             return BlankFlag;
         }
 
@@ -684,11 +684,11 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             List<int> BlankNumber = new List<int>();
             string Pick = string.Empty;
             string Picked = string.Empty;
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, name1, E_ScopeType_CLI.E_ScopeLocal, ref Pick);
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, name2, E_ScopeType_CLI.E_ScopeLocal, ref Picked);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, name1, E_ScopeType_CLI.local, ref Pick);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, name2, E_ScopeType_CLI.local, ref Picked);
             // Reading pick state has a side effect: it sets WorkPieceProcessTime to "false" on the
             // controller.
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, "WorkPieceProcessTime", "false", E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, "WorkPieceProcessTime", "false", E_ScopeType_CLI.local);
 
             // The result always holds two entries, Pick first and then Picked, and each is -1 when
             // it cannot be parsed.
@@ -705,7 +705,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public void FingerCompensation(List<double> fingerCompensate, int finger1IO, int finger2IO)
         {
             // Only finger1IO is used. All compensation values go out starting at that address.
-            obj.E_SetIOValue(finger1IO, E_IOType_CLI.E_IO_MULTIIN_SIM, fingerCompensate);
+            obj.E_SetIOValue(finger1IO, E_IOType_CLI.SIM_AI, fingerCompensate);
         }
 
         /// <summary>
@@ -715,7 +715,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public List<double> GetFingerCompensation()
         {
             List<double> IOValue = new List<double>();
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_MULTI_IN, 2, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.AI, 2, ref IOValue);
             return IOValue;
         }
 
@@ -727,7 +727,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <returns></returns>
         public bool SetMetalOffset(int IOIndex, List<double> MetalOffset)
         {
-            return obj.E_SetIOValue(IOIndex, E_IOType_CLI.E_IO_MULTIIN_SIM, MetalOffset);
+            return obj.E_SetIOValue(IOIndex, E_IOType_CLI.SIM_AI, MetalOffset);
         }
 
         /// <summary>
@@ -769,15 +769,15 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             // name, including the user frame, does nothing.
             if (Coord == "世界坐标系")
             {
-                obj.E_SetJogCoord(E_CoordType_CLI.E_COORD_WORLD);
+                obj.E_SetJogCoord(E_CoordType_CLI.worldCoord);
             }
             else if (Coord == "工具坐标系")
             {
-                obj.E_SetJogCoord(E_CoordType_CLI.E_COORD_TOOL);
+                obj.E_SetJogCoord(E_CoordType_CLI.toolCoord);
             }
             else if (Coord == "关节坐标系")
             {
-                obj.E_SetJogCoord(E_CoordType_CLI.E_COORD_JOINT);
+                obj.E_SetJogCoord(E_CoordType_CLI.axisCoord);
             }
         }
 
@@ -792,16 +792,16 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <returns></returns>
         public bool MoveBendPoint(int modechange, int axisId, string MotionDistention, double Distance, bool flag)
         {
-            E_DistentionType_CLI BendingMoveDirection = E_DistentionType_CLI.E_DISTENTION_DOWN;
+            E_DistentionType_CLI BendingMoveDirection = E_DistentionType_CLI.negative;
             bool result = false;
             //运动方向
             if (MotionDistention == "+")
             {
-                BendingMoveDirection = E_DistentionType_CLI.E_DISTENTION_UP;
+                BendingMoveDirection = E_DistentionType_CLI.forward;
             }
             else if (MotionDistention == "-")
             {
-                BendingMoveDirection = E_DistentionType_CLI.E_DISTENTION_DOWN;
+                BendingMoveDirection = E_DistentionType_CLI.negative;
             }
             // 运行模式 点动
             if (modechange == 1)
@@ -844,17 +844,17 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <param name="PickArea"></param>
         public void ResetPickNum(string Picked, string Pick, string Pick_Area_Flag, string PickArea, string AFirstPick, string BFirstPick, string CFirstPick, string DFirstPick)
         {
-            obj.E_SetVarValue(E_VarType_CLI.E_VarInt, Picked, "0", E_ScopeType_CLI.E_ScopeLocal);
-            obj.E_SetVarValue(E_VarType_CLI.E_VarInt, Pick, "0", E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_SetVarValue(E_VarType_CLI.intType, Picked, "0", E_ScopeType_CLI.local);
+            obj.E_SetVarValue(E_VarType_CLI.intType, Pick, "0", E_ScopeType_CLI.local);
             // The pick area flag takes PickArea as an integer string, so that value must parse as
             // an integer on the controller side.
-            obj.E_SetVarValue(E_VarType_CLI.E_VarInt, Pick_Area_Flag, PickArea, E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_SetVarValue(E_VarType_CLI.intType, Pick_Area_Flag, PickArea, E_ScopeType_CLI.local);
             // Each of the four first-pick flags is set to "true" so the four areas start over
             // together.
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, AFirstPick, "true", E_ScopeType_CLI.E_ScopeLocal);
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, BFirstPick, "true", E_ScopeType_CLI.E_ScopeLocal);
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, CFirstPick, "true", E_ScopeType_CLI.E_ScopeLocal);
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, DFirstPick, "true", E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, AFirstPick, "true", E_ScopeType_CLI.local);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, BFirstPick, "true", E_ScopeType_CLI.local);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, CFirstPick, "true", E_ScopeType_CLI.local);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, DFirstPick, "true", E_ScopeType_CLI.local);
         }
 
         /// <summary>
@@ -865,7 +865,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public string GetingBendingOffsetSendFlag(string BendingOffsetFlag)
         {
             string BendingOffsetSendFlag = "";
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, BendingOffsetFlag, E_ScopeType_CLI.E_ScopeLocal, ref BendingOffsetSendFlag);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, BendingOffsetFlag, E_ScopeType_CLI.local, ref BendingOffsetSendFlag);
             return BendingOffsetSendFlag;
         }
 
@@ -876,7 +876,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <returns></returns>
         public void SetingBendingOffsetSendFlag(string BendingOffsetFlag)
         {
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, BendingOffsetFlag, "true", E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, BendingOffsetFlag, "true", E_ScopeType_CLI.local);
         }
 
 
@@ -891,9 +891,9 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         {
             string PickValue = null; string PickedValue = null; string PickAreaValue = null;
             List<string> RobReturnData = new List<string>();
-            obj.E_GetVarValue(E_VarType_CLI.E_VarInt, Pick, E_ScopeType_CLI.E_ScopeLocal, ref PickValue);
-            obj.E_GetVarValue(E_VarType_CLI.E_VarInt, Picked, E_ScopeType_CLI.E_ScopeLocal, ref PickedValue);
-            obj.E_GetVarValue(E_VarType_CLI.E_VarInt, RobTOSysPickArea, E_ScopeType_CLI.E_ScopeLocal, ref PickAreaValue);
+            obj.E_GetVarValue(E_VarType_CLI.intType, Pick, E_ScopeType_CLI.local, ref PickValue);
+            obj.E_GetVarValue(E_VarType_CLI.intType, Picked, E_ScopeType_CLI.local, ref PickedValue);
+            obj.E_GetVarValue(E_VarType_CLI.intType, RobTOSysPickArea, E_ScopeType_CLI.local, ref PickAreaValue);
             RobReturnData.AddRange(new List<string>() { PickValue, PickedValue, PickAreaValue });
             return RobReturnData;
         }
@@ -907,7 +907,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public string BendingOffsetSendFlag(string BendingOffsetFlag)
         {
             string BendingOffsetSendFlag = "";
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, BendingOffsetFlag, E_ScopeType_CLI.E_ScopeLocal, ref BendingOffsetSendFlag);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, BendingOffsetFlag, E_ScopeType_CLI.local, ref BendingOffsetSendFlag);
             return BendingOffsetSendFlag;
         }
 
@@ -945,9 +945,9 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             List<double> spaceList = new List<double> { ABlankSpace, BBlankSpace, CBlankSpace, DBlankSpace }; //将任意数存放至列表
 
             //发送空白数量
-            obj.E_SetIOValue(ABlankIO, E_IOType_CLI.E_IO_MULTIIN_SIM, numberList);
+            obj.E_SetIOValue(ABlankIO, E_IOType_CLI.SIM_AI, numberList);
             //发送空白侧厚度
-            obj.E_SetIOValue(ABlabkSpaceIO, E_IOType_CLI.E_IO_MULTIIN_SIM, spaceList);
+            obj.E_SetIOValue(ABlabkSpaceIO, E_IOType_CLI.SIM_AI, spaceList);
 
         }
 
@@ -959,7 +959,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public string ReadPickFlag(string WorkPieceRead)
         {
             string BlankFlag = null;
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, WorkPieceRead, E_ScopeType_CLI.E_ScopeLocal, ref BlankFlag);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, WorkPieceRead, E_ScopeType_CLI.local, ref BlankFlag);
             return BlankFlag;
         }
 
@@ -969,7 +969,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <param name="WorkPieceRead"></param>
         public void SetReadPickFlag(string WorkPieceRead)
         {
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, WorkPieceRead, "false", E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, WorkPieceRead, "false", E_ScopeType_CLI.local);
 
         }
 
@@ -982,7 +982,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         {
             string time = null;
             double oldTime = 0;
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, WorkPieceProcessTime, E_ScopeType_CLI.E_ScopeLocal, ref time);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, WorkPieceProcessTime, E_ScopeType_CLI.local, ref time);
             // double.Parse throws on any text that is not a number in the current culture, such as
             // "false". Only null falls back to 0.
             if (time != null)
@@ -998,7 +998,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public string GetWorkPieceProcessTimeRead(string WorkPieceTime)
         {
             string WorkPieceProcessTimeRead = null;
-            obj.E_GetVarValue(E_VarType_CLI.E_VarGbl, WorkPieceTime, E_ScopeType_CLI.E_ScopeLocal, ref WorkPieceProcessTimeRead);
+            obj.E_GetVarValue(E_VarType_CLI.OtherType, WorkPieceTime, E_ScopeType_CLI.local, ref WorkPieceProcessTimeRead);
             return WorkPieceProcessTimeRead;
         }
 
@@ -1008,7 +1008,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <param name="WorkPieceTime"></param>
         public void SetWorkPieceProcessTimeRead(string WorkPieceTime)
         {
-            obj.E_SetVarValue(E_VarType_CLI.E_VarGbl, WorkPieceTime, "false", E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_SetVarValue(E_VarType_CLI.OtherType, WorkPieceTime, "false", E_ScopeType_CLI.local);
         }
 
         #endregion
@@ -1020,19 +1020,19 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <returns></returns>
         public ServoState GetServoOn()
         {
-            ServoState currentServoState = ServoState.unknown;
+            ServoState currentServoState = ServoState.UnknownStatus;
             var servo = obj.E_GetServoOn();
-            if (servo == E_ServoStatusType_CLI.E_SERVO_ON)
+            if (servo == E_ServoStatusType_CLI.ServoOn)
             {
-                currentServoState = ServoState.on;
+                currentServoState = ServoState.ServoOn;
             }
-            else if (servo == E_ServoStatusType_CLI.E_SERVO_OFF)
+            else if (servo == E_ServoStatusType_CLI.ServoOff)
             {
-                currentServoState = ServoState.off;
+                currentServoState = ServoState.ServoOff;
             }
             else
             {
-                currentServoState = ServoState.unknown;
+                currentServoState = ServoState.UnknownStatus;
             }
             return currentServoState;
         }
@@ -1042,23 +1042,23 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <returns></returns>
         public RobotRunMode GetRobotRunMode()
         {
-            RobotRunMode RobRunMode = RobotRunMode.unknown;
+            RobotRunMode RobRunMode = RobotRunMode.Unknown;
             var robmode = obj.E_GetSysMode();
-            if (robmode == E_SysModeType_CLI.E_SYS_MAN)
+            if (robmode == E_SysModeType_CLI.manualMode)
             {
-                RobRunMode = RobotRunMode.manualmode;
+                RobRunMode = RobotRunMode.Manual;
             }
-            else if (robmode == E_SysModeType_CLI.E_SYS_AUTO)
+            else if (robmode == E_SysModeType_CLI.autoMode)
             {
-                RobRunMode = RobotRunMode.AutomatMode;
+                RobRunMode = RobotRunMode.Auto;
             }
-            else if (robmode == E_SysModeType_CLI.E_SYS_AUTO_INTERNAL)
+            else if (robmode == E_SysModeType_CLI.remoteMode)
             {
-                RobRunMode = RobotRunMode.InteriorMode;
+                RobRunMode = RobotRunMode.Remote;
             }
-            else if (robmode == E_SysModeType_CLI.E_SYS_ENG)
+            else if (robmode == E_SysModeType_CLI.mutil)
             {
-                RobRunMode = RobotRunMode.EngineeringMode;
+                RobRunMode = RobotRunMode.Unknown;
             }
             // Any mode not listed here stays unknown.
             return RobRunMode;
@@ -1071,19 +1071,19 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public MotionMode GetRobotRunning()
         {
             //构造一个返回结果
-            MotionMode MotionMode = MotionMode.unknown;
+            MotionMode MotionMode = MotionMode.Unknown;
             var RobRun = obj.E_GetCurRunMode();
-            if (RobRun == E_RunModeType_CLI.E_RUN_STEP)
+            if (RobRun == E_RunModeType_CLI.step)
             {
                 MotionMode = MotionMode.step;
             }
-            else if (RobRun == E_RunModeType_CLI.E_RUN_KEEP)
+            else if (RobRun == E_RunModeType_CLI.sustain)
             {
-                MotionMode = MotionMode.keep;
+                MotionMode = MotionMode.sustain;
             }
             else
             {
-                MotionMode = MotionMode.unknown;
+                MotionMode = MotionMode.Unknown;
             }
             return MotionMode;
         }
@@ -1118,7 +1118,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         {
             List<double> IOValue = new List<double>();
             // Simulated multi-output 3 carries the bend-step status.
-            obj.E_GetIOValue(3, E_IOType_CLI.E_IO_MULTIOUT_SIM, 1, ref IOValue);
+            obj.E_GetIOValue(3, E_IOType_CLI.SIM_AO, 1, ref IOValue);
             return IOValue;
         }
         /// <summary>
@@ -1128,7 +1128,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public RobotStatus GetProgramState()
         {
             List<double> IOValue = new List<double> { };
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_OUTPUT, 1, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.DO, 1, ref IOValue);
             if (IOValue.Count > 0)
             {
                 // A value of 1 on DO 1 is read as the program having stopped, and any other value
@@ -1136,16 +1136,16 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
                 if (IOValue[0] == 1)
                 {
                     //程序运行结束
-                    return RobotStatus.stop;
+                    return RobotStatus.Stopped;
                 }
                 else
                 {
                     //程序正在运行中
-                    return RobotStatus.runnning;
+                    return RobotStatus.Running;
                 }
             }
 
-            return RobotStatus.unknown;
+            return RobotStatus.UnknownStatus;
         }
 
         /// <summary>
@@ -1177,7 +1177,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         {
             List<double> IOValue = new List<double>();
             // Simulated output 1 is the signal read as the limit stop.
-            obj.E_GetIOValue(1, E_IOType_CLI.E_IO_OUTPUT_SIM, 1, ref IOValue);
+            obj.E_GetIOValue(1, E_IOType_CLI.SIM_DO, 1, ref IOValue);
             return IOValue;
         }
 
@@ -1190,9 +1190,9 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         /// <param name="PickArea"></param>
         public void ResetMaterialPick(string Picked, string Pick, string Pick_Area_Flag, string PickArea)
         {
-            obj.E_SetVarValue(E_VarType_CLI.E_VarInt, Picked, "0", E_ScopeType_CLI.E_ScopeLocal);
-            obj.E_SetVarValue(E_VarType_CLI.E_VarInt, Pick, "0", E_ScopeType_CLI.E_ScopeLocal);
-            obj.E_SetVarValue(E_VarType_CLI.E_VarInt, Pick_Area_Flag, PickArea, E_ScopeType_CLI.E_ScopeLocal);
+            obj.E_SetVarValue(E_VarType_CLI.intType, Picked, "0", E_ScopeType_CLI.local);
+            obj.E_SetVarValue(E_VarType_CLI.intType, Pick, "0", E_ScopeType_CLI.local);
+            obj.E_SetVarValue(E_VarType_CLI.intType, Pick_Area_Flag, PickArea, E_ScopeType_CLI.local);
         }
 
         /// <summary>

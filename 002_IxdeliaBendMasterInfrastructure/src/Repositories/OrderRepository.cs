@@ -670,10 +670,10 @@ namespace Ixdelia.BendMaster.Infrastructure.Repositories
             // is null.
             return range switch
             {
-                TimeRange.Year => "strftime('%Y', FinishedDate) = strftime('%Y', 'now')",
-                TimeRange.Month => "strftime('%Y-%m', FinishedDate) = strftime('%Y-%m', 'now')",
-                TimeRange.Week => $"date(FinishedDate) BETWEEN date('{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek):yyyy-MM-dd}') AND date('{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek + 6):yyyy-MM-dd}')",
-                TimeRange.Day => "date(FinishedDate) = date('now')",
+                TimeRange.ThisYear => "strftime('%Y', FinishedDate) = strftime('%Y', 'now')",
+                TimeRange.ThisMonth => "strftime('%Y-%m', FinishedDate) = strftime('%Y-%m', 'now')",
+                TimeRange.ThisWeek => $"date(FinishedDate) BETWEEN date('{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek):yyyy-MM-dd}') AND date('{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek + 6):yyyy-MM-dd}')",
+                TimeRange.Today => "date(FinishedDate) = date('now')",
                 TimeRange.Custom when start.HasValue && end.HasValue =>
                     $"FinishedDate BETWEEN '{start:yyyy-MM-dd HH:mm:ss}' AND '{end:yyyy-MM-dd HH:mm:ss}'",
                 TimeRange.Custom => throw new ArgumentException("Custom range requires both start and end dates."),

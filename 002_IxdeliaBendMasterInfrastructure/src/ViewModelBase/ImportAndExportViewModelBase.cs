@@ -159,7 +159,7 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
         protected WrapContent RaiseUpFileRepeatWindow(T t)
         {
             DialogParameters parameters = new DialogParameters();
-            parameters.Add("PassInfo", new WrapContent() { HintText = (TranslationManager.GetCurrentLanguage() == LangageType.CN ? ("发现文件名" + t.Name + "重复,请选择处理方式。") : ("Duplicate file '" + t.Name + "' found,Please choose an action。")), Remember = false });
+            parameters.Add("PassInfo", new WrapContent() { HintText = (TranslationManager.GetCurrentLanguage() == LangageType.zh_CN ? ("发现文件名" + t.Name + "重复,请选择处理方式。") : ("Duplicate file '" + t.Name + "' found,Please choose an action。")), Remember = false });
             /* 处理文件 */
             WrapContent passInfo = null;
             dialogService.ShowDialog("FileRepeatAware", parameters, (arg) =>
@@ -211,7 +211,7 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
                           {
                               Description = "请输入新的文件名",
                               ParameterKey = "Enter new file name",
-                              RangeText = TranslationManager.GetCurrentLanguage() == LangageType.CN ? "请勿输入已有文件名" : "Avoid existing file names",
+                              RangeText = TranslationManager.GetCurrentLanguage() == LangageType.zh_CN ? "请勿输入已有文件名" : "Avoid existing file names",
                               Value = "",
                               ParameterType = typeof(string),
                               CheckValue = (s) => //校验
