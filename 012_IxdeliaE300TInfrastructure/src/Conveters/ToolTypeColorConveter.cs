@@ -6,15 +6,15 @@ using System.Windows.Data;
 namespace Ixdelia.E300T.Infrastructure.Conveters
 {
     /// <summary>
-    /// Print mode gets the highlight colour here, while the ANSI variant below highlights Edit mode
+    /// Show mode gets the highlight colour here, while the ANSI variant below highlights Edit mode
     /// instead. Null and all other modes get the grey.
     /// </summary>
     public class ToolTypeColorConveter : IValueConverter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            EditMode? mode = (EditMode?)value;
-            if (mode == EditMode.Print)
+            ButtonState? mode = (ButtonState?)value;
+            if (mode == ButtonState.Show)
                 return "#CEECFF";
             return "#F2F2F2";
         }
@@ -29,8 +29,8 @@ namespace Ixdelia.E300T.Infrastructure.Conveters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            EditMode? mode = (EditMode?)value;
-            if (mode == EditMode.Edit)
+            ButtonState? mode = (ButtonState?)value;
+            if (mode == ButtonState.Edit)
                 return "#CEECFF";
             return "#F2F2F2";
         }
@@ -42,7 +42,7 @@ namespace Ixdelia.E300T.Infrastructure.Conveters
     }
 
     /// <summary>
-    /// Returns icon-font glyphs. Only Upper gets the first glyph, so null and every other tool type
+    /// Returns icon-font glyphs. Only Punch gets the first glyph, so null and every other tool type
     /// get the second.
     /// </summary>
     public class ToolTypeIconConveter : IValueConverter
@@ -50,7 +50,7 @@ namespace Ixdelia.E300T.Infrastructure.Conveters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             ToolType? type = (ToolType?)value;
-            if (type == ToolType.Upper)
+            if (type == ToolType.Punch)
                 return "\ue632";
             return "\ue631";
         }

@@ -31,8 +31,8 @@ namespace Ixdelia.E300T.Infrastructure.Extensions
             data.clampingpoint = step.BeamCatchPosition.GetDoubleValue();
             data.dieB = step.UpMoudle.Angle.GetDoubleValue();
             data.dieV = step.DownMoudle.VLength.GetDoubleValue();
-            // Only a V2D lower die maps to dieType 0; every other shape maps to 1.
-            data.dieType = step.DownMoudle.ShapeType == Enums.BendingShapeType.V2D ? 0 : 1;
+            // Only a standard V die maps to dieType 0; every other shape maps to 1.
+            data.dieType = step.DownMoudle.ShapeType == DieType.STANDARD_DIE ? 0 : 1;
             data.stepACorr1 = step.AngleCompensate1.GetDoubleValue();
             data.stepACorr2 = step.AngleCompensate2.GetDoubleValue();
             data.R_Transition = step.TransitionR.GetDoubleValue();
@@ -47,8 +47,8 @@ namespace Ixdelia.E300T.Infrastructure.Extensions
             data.Y1_depth = step.DepthCompensate1.GetDoubleValue();
             data.Y2_depth = step.DepthCompensate2.GetDoubleValue();
             data.length = step.Length.GetDoubleValue();
-            // Micro-adjust bending maps to mode 0 and every other bend type to mode 1.
-            data.BendingMode = step.BendType == Enums.BendType.MicroAdjust ? 0 : 1;
+            // Flat bending maps to mode 3 (flattening) and general bending to mode 1 (air bending).
+            data.BendingMode = step.BendType == BendType.FlatBend ? 3 : 1;
             data.DecompressionDA = step.UnloadSpeed.GetDoubleValue();
             data.DecompressionTimer = step.UnLoadTime.GetDoubleValue();
             data.DecompressionSpeed = step.UnloadSecSpeed.GetDoubleValue();
@@ -84,7 +84,7 @@ namespace Ixdelia.E300T.Infrastructure.Extensions
             data.clampingpoint = step.BeamCatchPosition.GetDoubleValue();
             data.dieB = step.UpMoudle.Angle.GetDoubleValue();
             data.dieV = step.DownMoudle.VLength.GetDoubleValue();
-            data.dieType = step.DownMoudle.ShapeType == Enums.BendingShapeType.V2D ? 0 : 1;
+            data.dieType = step.DownMoudle.ShapeType == DieType.STANDARD_DIE ? 0 : 1;
             data.stepACorr1 = step.AngleCompensate1.GetDoubleValue();
             data.stepACorr2 = step.AngleCompensate2.GetDoubleValue();
             data.R_Transition = step.TransitionR.GetDoubleValue();
@@ -98,7 +98,7 @@ namespace Ixdelia.E300T.Infrastructure.Extensions
             data.Y1_depth = step.DepthCompensate1.GetDoubleValue();
             data.Y2_depth = step.DepthCompensate2.GetDoubleValue();
             data.length = step.Length.GetDoubleValue();
-            data.BendingMode = step.BendType == Enums.BendType.MicroAdjust ? 0 : 1;
+            data.BendingMode = step.BendType == BendType.FlatBend ? 3 : 1;
             data.DecompressionDA = step.UnloadSpeed.GetDoubleValue();
             data.DecompressionTimer = step.UnLoadTime.GetDoubleValue();
             data.DecompressionSpeed = step.UnloadSecSpeed.GetDoubleValue();

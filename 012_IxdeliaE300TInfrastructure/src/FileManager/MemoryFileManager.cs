@@ -72,7 +72,7 @@ public class MemoryFileManager<T> : IFileManager<T>, IDisposable where T : IEqua
                         switch (result.Item2)
                         {
                             case OperationType.Add:
-                            case OperationType.Update:
+                            case OperationType.Edit:
                                 _prox.Save(result.Item1);
                                 break;
                             case OperationType.Delete:

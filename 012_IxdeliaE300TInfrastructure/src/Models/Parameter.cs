@@ -1,5 +1,4 @@
 using Ixdelia.E300T.Infrastructure.Enums;
-using Ixdelia.E300T.UI.Enums;
 using Newtonsoft.Json;
 using Prism.Mvvm;
 using System;

@@ -1,6 +1,5 @@
 using Ixdelia.E300T.Infrastructure.FileManager;
 using Ixdelia.E300T.Infrastructure.Interfaces;
-using Ixdelia.E300T.UI.Enums;
 using Ixdelia.E300T.UI.Models;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using Ixdelia.E300T.Infrastructure.Attributes;
 using Ixdelia.E300T.Infrastructure.Extensions;
-using Ixdelia.E300T.UI.Enums;
 using Ixdelia.E300T.UI.Models;
 using Prism.Ioc;
 using System;

@@ -1,7 +1,6 @@
 using Ixdelia.E300T.Infrastructure.Attributes;
 using Ixdelia.E300T.Infrastructure.Enums;
 using Ixdelia.E300T.Infrastructure.Interfaces;
-using Ixdelia.E300T.Infrastructure.Models.Motion;
 using Ixdelia.E300T.UI.Models;
 using Newtonsoft.Json;
 using Prism.Mvvm;

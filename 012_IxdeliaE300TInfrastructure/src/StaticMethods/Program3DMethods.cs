@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-using Ixdelia.E300T.Infrastructure.Models.Program3DStruct;
+using static Ixdelia.E300T.Infrastructure.Models.Program3DStruct;
 
 using static Ixdelia.E300T.Infrastructure.StaticMethods.Program3DMethods;
 

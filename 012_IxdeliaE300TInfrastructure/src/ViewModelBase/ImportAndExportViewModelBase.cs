@@ -113,7 +113,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
 
         private void Cancel_Click()
         {
-            UsbMonitor.Instance.UsbChanged -= UsbMonitor_UsbChanged;
+            Components.UsbMonitor.Instance.UsbChanged -= UsbMonitor_UsbChanged;
             // The handler is removed before closing so a stick removal after the user cancels does
             // not try to close the dialog again.
             RequestClose.Invoke(new DialogResult(ButtonResult.Cancel));
@@ -158,7 +158,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
             var passPara = new DialogParameters();
             passPara.Add("PassInfo", new WrapContent
             {
-                HintText = TranslationManager.GetCurrentLanguage() == Ixdelia.E300T.UI.Components.LangageType.CN ? $"发现文件名{t.Name}重复,请选择处理方式。" : $"Duplicate file '{t.Name}' found,Please choose an action。",
+                HintText = TranslationManager.GetCurrentLanguage() == Ixdelia.E300T.UI.Components.LangageType.zh_CN ? $"发现文件名{t.Name}重复,请选择处理方式。" : $"Duplicate file '{t.Name}' found,Please choose an action。",
                 Remember = false
             });
             //弹出交互窗口
@@ -215,7 +215,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
                                                                               {
                                                                                   Description = "请输入新的文件名",
                                                                                   ParameterKey = "Enter new file name",
-                                                                                  RangeText = TranslationManager.GetCurrentLanguage() == Ixdelia.E300T.UI.Components.LangageType.CN ? "请勿输入已有文件名" : "Avoid existing file names",
+                                                                                  RangeText = TranslationManager.GetCurrentLanguage() == Ixdelia.E300T.UI.Components.LangageType.zh_CN ? "请勿输入已有文件名" : "Avoid existing file names",
                                                                                   Value = "",
                                                                                   ParameterType = typeof(string),
                                                                                   CheckValue = s =>
@@ -327,7 +327,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
             base.LoadedMethod();
             var entities = new List<T>();
             //Usb根目录路径
-            var usbpath = UsbMonitor.Instance.GetUsbRootPath + UsbPath;
+            var usbpath = Components.UsbMonitor.Instance.GetUsbRootPath + UsbPath;
             //U盘File实例
             usbFile = FileManagerBase<T>.CreateMemoryFileManager(usbpath);
             usbFile.Suffix = Suffix;
@@ -382,13 +382,13 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
         }
         public void OnDialogClosed()
         {
-            UsbMonitor.Instance.UsbChanged -= UsbMonitor_UsbChanged;
+            Components.UsbMonitor.Instance.UsbChanged -= UsbMonitor_UsbChanged;
         }
         public void OnDialogOpened(IDialogParameters parameters)
         {
             TitleTip = parameters.GetValue<string>("Title");
             IOType = parameters.GetValue<IOType>("IOType");
-            UsbMonitor.Instance.UsbChanged += UsbMonitor_UsbChanged;
+            Components.UsbMonitor.Instance.UsbChanged += UsbMonitor_UsbChanged;
 
         }
         /// <summary>

@@ -118,7 +118,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
                 //找到某个属性下的attribute
                 var attribute = property.GetCustomAttribute<InitDropDownEnumAttribute>();
                 //不等于空的情况下
-                if (attribute == null || attribute.InitType != EnumType.String)
+                if (attribute == null || attribute.InitType != EnumType.Items)
                 {
                     continue;
                 }

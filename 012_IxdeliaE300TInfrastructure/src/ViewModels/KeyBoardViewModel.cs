@@ -370,14 +370,14 @@ namespace Ixdelia.E300T.Infrastructure.ViewModels
                 {
                     // Length values are stored in mm. In inch mode they are shown as mm × 0.0394,
                     // e.g. 100 mm gives 3.94.
-                    PnEditValue = _lengthUnit == LengthUnit.millimeter ? StringExtension.GetPointString<object>("", parameter.CalculateValue, _dataPointCount)
+                    PnEditValue = _lengthUnit == LengthUnit.mm ? StringExtension.GetPointString<object>("", parameter.CalculateValue, _dataPointCount)
                      : StringExtension.GetPointString("", decimal.Parse(parameter.CalculateValue.ToString()) * 0.0394m, _dataPointCount);
                 }
                 else if (parameter.DefaultUnit == "kN")
                 {
                     // Force values are stored in kN. The other unit is shown as kN / 9.81, e.g.
                     // 98.1 kN gives 10.
-                    PnEditValue = _pressureUnit == PressureUnit.kiloNewton ? StringExtension.GetPointString<object>("", parameter.CalculateValue, _dataPointCount)
+                    PnEditValue = _pressureUnit == PressureUnit.kN ? StringExtension.GetPointString<object>("", parameter.CalculateValue, _dataPointCount)
                     : StringExtension.GetPointString("", decimal.Parse(parameter.CalculateValue.ToString()) / 9.81m, _dataPointCount);
                 }
                 else
@@ -469,12 +469,12 @@ namespace Ixdelia.E300T.Infrastructure.ViewModels
                 // inches / 0.0394 to mm, and × 9.81 to kN.
                 if (parameter.DefaultUnit == "mm" || parameter.DefaultUnit == "mm/s" || parameter.DefaultUnit == "mm/s2")
                 {
-                    parameter.Value = _lengthUnit == LengthUnit.millimeter ? double.Parse(StringExtension.GetPointString("", PnEditValue, _dataPointCount))
+                    parameter.Value = _lengthUnit == LengthUnit.mm ? double.Parse(StringExtension.GetPointString("", PnEditValue, _dataPointCount))
                     : double.Parse(StringExtension.GetPointString("", decimal.Parse(PnEditValue) / 0.0394m, _dataPointCount));
                 }
                 else if (parameter.DefaultUnit == "kN")
                 {
-                    parameter.Value = _pressureUnit == PressureUnit.kiloNewton ? double.Parse(StringExtension.GetPointString("", PnEditValue, _dataPointCount))
+                    parameter.Value = _pressureUnit == PressureUnit.kN ? double.Parse(StringExtension.GetPointString("", PnEditValue, _dataPointCount))
                     : double.Parse(StringExtension.GetPointString("", decimal.Parse(PnEditValue) * 9.81m, _dataPointCount));
                 }
                 else
@@ -556,12 +556,12 @@ namespace Ixdelia.E300T.Infrastructure.ViewModels
 
                 if (parameter.DefaultUnit == "mm" || parameter.DefaultUnit == "mm/s" || parameter.DefaultUnit == "mm/s2")
                 {
-                    PnEditValue = _lengthUnit == LengthUnit.millimeter ? StringExtension.GetPointString<string>("", parameter.Value.ToString(), _dataPointCount)
+                    PnEditValue = _lengthUnit == LengthUnit.mm ? StringExtension.GetPointString<string>("", parameter.Value.ToString(), _dataPointCount)
                       : StringExtension.GetPointString("", decimal.Parse(parameter.Value.ToString()) * 0.0394m, _dataPointCount + 1);
                 }
                 else if (parameter.DefaultUnit == "kN")
                 {
-                    PnEditValue = _pressureUnit == PressureUnit.kiloNewton ? StringExtension.GetPointString<string>("", parameter.Value.ToString(), _dataPointCount)
+                    PnEditValue = _pressureUnit == PressureUnit.kN ? StringExtension.GetPointString<string>("", parameter.Value.ToString(), _dataPointCount)
                    : StringExtension.GetPointString("", decimal.Parse(parameter.Value.ToString()) / 9.81m, _dataPointCount);
                 }
                 else
@@ -580,7 +580,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModels
 
             // Chinese shows the description, while every other language shows the raw parameter
             // key.
-            DisplayContent = lan == LangageType.Chinese ? parameter.Description : parameter.ParameterKey;
+            DisplayContent = lan == LangageType.zh_CN ? parameter.Description : parameter.ParameterKey;
         }
 
 
