@@ -76,8 +76,8 @@ namespace Ixdelia.BendMaster.Infrastructure.Utils
                     AngleCompensate1 = new Parameter() { Value = opcuaStep.Alpha_Y1 },
                     AngleCompensate2 = new Parameter() { Value = opcuaStep.Alpha_Y2 },
                     RTarget = new Parameter() { Value = opcuaStep.RTarget },
-                    Y1TargetPosition = new Parameter() { Value = opcuaStep.Z1Target },
-                    Y2TargetPosition = new Parameter() { Value = opcuaStep.Z2Target },
+                    Z1TargetPosition = new Parameter() { Value = opcuaStep.Z1Target },
+                    Z2TargetPosition = new Parameter() { Value = opcuaStep.Z2Target },
                     X_Targte = new Parameter() { Value = opcuaStep.XTargte },
                 };
                 Console.WriteLine(step.X_Targte.Value);
@@ -160,8 +160,8 @@ namespace Ixdelia.BendMaster.Infrastructure.Utils
                     AngleCompensate1 = new Parameter() { Value = opcuaStep.Alpha_Y1 },
                     AngleCompensate2 = new Parameter() { Value = opcuaStep.Alpha_Y2 },
                     RTarget = new Parameter() { Value = opcuaStep.RTarget },
-                    Y1TargetPosition = new Parameter() { Value = opcuaStep.Z1Target },
-                    Y2TargetPosition = new Parameter() { Value = opcuaStep.Z2Target },
+                    Z1TargetPosition = new Parameter() { Value = opcuaStep.Z1Target },
+                    Z2TargetPosition = new Parameter() { Value = opcuaStep.Z2Target },
                     X_Targte = new Parameter() { Value = opcuaStep.XTargte },
                 };
                 existingProduct.Steps.Add(step);
