@@ -14,6 +14,7 @@ using LiveChartsCore.Measure;
 using LiveChartsCore.SkiaSharpView;
 using LiveChartsCore.SkiaSharpView.Drawing.Geometries;
 using LiveChartsCore.SkiaSharpView.Painting;
+using Prism.Commands;
 using Prism.Ioc;
 using Prism.Mvvm;
 using Prism.Regions;
@@ -92,7 +93,7 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
 
                 // 如果选择自定义范围，启用日期选择
                 IsCustomRangeEnable = value == TimeRange.Custom;
-                // Recent30 has no case in this method, so selecting it leaves the previous order
+                // None has no case in this method, so selecting it leaves the previous order
                 // number list as it was.
                 UpdateComboxOrderNumberSource();
             }
@@ -235,7 +236,7 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
                 EndDate = null;
                 // The range setter already reloads the order list, so the explicit call below
                 // queries the repository a second time.
-                SelectedTimeRange = TimeRange.This_Month;
+                SelectedTimeRange = TimeRange.ThisMonth;
                 UpdateComboxOrderNumberSource();
                 // OrderNumber is not cleared, so if one is still entered the search below shows
                 // that order rather than the monthly summary.
@@ -245,9 +246,9 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
             {
                 StartDate = null;
                 EndDate = null;
-                // Recent30 matches the fixed 30-entry recent alarm query made just below, not a
+                // None matches the fixed 30-entry recent alarm query made just below, not a
                 // date window.
-                SelectedTimeRange = TimeRange.Recent30;
+                SelectedTimeRange = TimeRange.None;
                 List<AlarmParameter> alarmParameters = _orderRepository.GetRecentAlarmParameters(30);
                 RecentAlarms = new ObservableCollection<AlarmParameter>();
                 foreach (AlarmParameter alarm in alarmParameters)
@@ -394,6 +395,20 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
 
 
         #region 方法
+        public ProductionStatsViewModel(IContainerProvider provider, OrderRepository orderRepository) : base(provider)
+        {
+            _orderRepository = orderRepository;
+            SearchCommand = new DelegateCommand(OnSearch);
+            ResetCommand = new DelegateCommand(OnReset);
+            stateNames = new[] { "运行", "空闲", "报警", "停止" };
+            stateColors = new[] { SKColors.LimeGreen, SKColors.Gold, SKColors.Red, SKColors.Gray };
+            LegendTextPaint = new SolidColorPaint(SKColors.White);
+            TooltipTextPaint = new SolidColorPaint(SKColors.Black);
+            YAxis2 = new Axis[] { new Axis { MinLimit = 0, LabelsPaint = new SolidColorPaint(SKColors.White), TextSize = 12 } };
+            TabIndex = 0;
+            SelectedTimeRange = TimeRange.ThisMonth;
+        }
+
         /// <summary>
         /// Every query on this screen goes through this repository, with calls made synchronously
         /// on the calling thread.
@@ -466,15 +481,15 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
                     RecentOrderIDList = new ObservableCollection<string>();
                     RecentOrderIDList.AddRange(_orderRepository.GetTodayOrderNumbers());
                     break;
-                case TimeRange.This_Week:
+                case TimeRange.ThisWeek:
                     RecentOrderIDList = new ObservableCollection<string>();
                     RecentOrderIDList.AddRange(_orderRepository.GetThisWeekOrderNumbers());
                     break;
-                case TimeRange.This_Month:
+                case TimeRange.ThisMonth:
                     RecentOrderIDList = new ObservableCollection<string>();
                     RecentOrderIDList.AddRange(_orderRepository.GetThisMonthOrderNumbers());
                     break;
-                case TimeRange.This_Year:
+                case TimeRange.ThisYear:
                     RecentOrderIDList = new ObservableCollection<string>();
                     RecentOrderIDList.AddRange(_orderRepository.GetThisYearOrderNumbers());
                     break;
@@ -482,7 +497,7 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
                     RecentOrderIDList = new ObservableCollection<string>();
                     // A missing date falls back to today, so a Custom range with no dates lists
                     // today's orders.
-                    RecentOrderIDList.AddRange(_orderRepository.GetOrderNumbersBetween(StartDate ?? DateTime.Today, EndDate ?? DateTime.Today));
+                    RecentOrderIDList.AddRange(_orderRepository.GetOrderNumbersBetween(StartDate ?? DateTime.Today, (EndDate ?? DateTime.Today).Date.AddDays(1)));
                     break;
 
             }
@@ -497,7 +512,7 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
             if (TabIndex == 0)
             {
                 // This starts empty and stays empty (all defaults) when the order number is
-                // unknown or the range is Recent30.
+                // unknown or the range is None.
                 OrderStatistics orderStatistics = new OrderStatistics();
                 if (!string.IsNullOrEmpty(OrderNumber))
                 {
@@ -512,15 +527,18 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
                         orderStatistics.GoodRate = order.GoodRate;
                     }
 
-                    // Only the axis is rebuilt here; Series2 keeps whatever the previous search
-                    // left, even though dailyCounts_Order is fetched.
+                    // An unfinished order (no finish date) is charted on its creation day, as the
+                    // repository dates its data point.
                     if (order != null)
                     {
                         DateTime CreatedDate_ = order.CreatedDate;
-                        DateTime FinishDate_ = order.FinishedDate;
+                        DateTime FinishDate_ = order.FinishedDate != DateTime.MinValue ? order.FinishedDate : CreatedDate_;
 
                         //获取数据
-                        List<OrderDailyCount> dailyCounts_Order = _orderRepository.GetOrderDataForChartByOrderNumber(order.OrderNumber);
+                        List<OrderDailyCount> dailyCounts_Order = _orderRepository.GetOrderDataForChartByOrderNumber(order.OrderNumber)
+                            .SelectMany(p => p.Value.Select(d => new OrderDailyCount(p.Key, d.Key, d.Value))).ToList();
+                        Series2 = _orderRepository.ConvertToStackedSeries(dailyCounts_Order.GroupBy(c => c.Date)
+                            .ToDictionary(g => g.Key, g => g.ToDictionary(c => c.ProductName, c => c.Count)), CreatedDate_, FinishDate_);
                         //成型时间 X轴 该名称
                         XAxisLabels = _orderRepository.GetAllDatesBetween(CreatedDate_, FinishDate_)
                                               .Select(d => d.ToString("MM-dd"))
@@ -544,11 +562,11 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
                         };
                     }
                 }
-                else if (SelectedTimeRange != TimeRange.Recent30)
+                else if (SelectedTimeRange != TimeRange.None)
                 {
 
                     // These start as the current time only as a default; every range except
-                    // Recent30 overwrites them below.
+                    // None overwrites them below.
                     DateTime RangeStartTime = DateTime.Now; //范围开始时间
                     DateTime RangeEndTime = DateTime.Now;  //范围结束时间
 
@@ -561,34 +579,33 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
                             // inclusive without touching the next midnight.
                             RangeEndTime = DateTime.Today.AddDays(1).AddSeconds(-1);
                             break;
-                        case TimeRange.This_Week:
+                        case TimeRange.ThisWeek:
                             // DayOfWeek counts Sunday as 0, so weeks start on Sunday. For example,
                             // on a Wednesday (3) the start moves back 3 days, and the end is the
                             // following Saturday at 23:59:59.
                             RangeStartTime = DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek);
                             RangeEndTime = RangeStartTime.AddDays(7).AddSeconds(-1);
                             break;
-                        case TimeRange.This_Month:
+                        case TimeRange.ThisMonth:
                             RangeStartTime = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
                             // AddMonths handles month length, so a February start ends on the 28th
                             // or 29th at 23:59:59.
                             RangeEndTime = RangeStartTime.AddMonths(1).AddSeconds(-1);
                             break;
-                        case TimeRange.This_Year:
+                        case TimeRange.ThisYear:
                             RangeStartTime = new DateTime(DateTime.Today.Year, 1, 1);
                             RangeEndTime = RangeStartTime.AddYears(1).AddSeconds(-1);
                             break;
                         case TimeRange.Custom:
                             RangeStartTime = StartDate ?? DateTime.Today;
-                            // The end date is used exactly as picked, usually midnight, so unlike
-                            // the fixed ranges it may not cover the last day's hours.
-                            RangeEndTime = EndDate ?? DateTime.Today;
+                            // The end date is picked as a day, so the range runs to its last second.
+                            RangeEndTime = (EndDate ?? DateTime.Today).Date.AddDays(1).AddSeconds(-1);
                             break;
                     }
 
                     // The yearly range is grouped by month with "yyyy-MM" labels, which gives 12
                     // bars instead of about 365 daily ones.
-                    if (SelectedTimeRange == TimeRange.This_Year)
+                    if (SelectedTimeRange == TimeRange.ThisYear)
                     {
                         // Outer keys are months and inner keys are per-product counts, which
                         // become one stacked layer each.
@@ -666,21 +683,21 @@ namespace Ixdelia.BendMaster.Module.ProductionStates.ViewModels
                         RangeStartTime = DateTime.Today;
                         RangeEndTime = DateTime.Today.AddDays(1).AddSeconds(-1);
                         break;
-                    case TimeRange.This_Week:
+                    case TimeRange.ThisWeek:
                         RangeStartTime = DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek);
                         RangeEndTime = RangeStartTime.AddDays(7).AddSeconds(-1);
                         break;
-                    case TimeRange.This_Month:
+                    case TimeRange.ThisMonth:
                         RangeStartTime = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
                         RangeEndTime = RangeStartTime.AddMonths(1).AddSeconds(-1);
                         break;
-                    case TimeRange.This_Year:
+                    case TimeRange.ThisYear:
                         RangeStartTime = new DateTime(DateTime.Today.Year, 1, 1);
                         RangeEndTime = RangeStartTime.AddYears(1).AddSeconds(-1);
                         break;
                     case TimeRange.Custom:
                         RangeStartTime = StartDate ?? DateTime.Today;
-                        RangeEndTime = EndDate ?? DateTime.Today;
+                        RangeEndTime = (EndDate ?? DateTime.Today).Date.AddDays(1).AddSeconds(-1);
                         break;
                 }
 

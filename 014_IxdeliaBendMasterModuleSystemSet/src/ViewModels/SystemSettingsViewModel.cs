@@ -295,13 +295,13 @@ namespace Ixdelia.BendMaster.Module.SystemSettings.ViewModels
         /// <summary>
         /// 支持的语言列表
         /// </summary>
-        [InitDropDownEnum("Langage", EnumType.Source)]
+        [InitDropDownEnum("Langage", EnumType.Items)]
         public IEnumerable<LangageType> SupportedLanguage => Enum.GetValues(typeof(LangageType)).Cast<LangageType>();
         private int _selectedLanguageIndex;
        /// <summary>
        /// 当前语言
        /// </summary>
-        [InitDropDownEnum("Langage", EnumType.Selected)]
+        [InitDropDownEnum("Langage", EnumType.Index)]
         public int SelectedLanguageIndex
         {
             get { return _selectedLanguageIndex; }
@@ -333,7 +333,6 @@ namespace Ixdelia.BendMaster.Module.SystemSettings.ViewModels
         /// <summary>
         /// Copies every setting from theApp[0] into the bindable properties. An empty list from
         /// Import throws here, so the configuration file must hold at least one record.
-        /// SelectedLanguageIndex is not loaded from the stored CurrentLanguage, so it starts at 0.
         /// </summary>
         public void InitSystemSettingsViewModel()
         {
@@ -373,6 +372,7 @@ namespace Ixdelia.BendMaster.Module.SystemSettings.ViewModels
             A5 = theApp[0]._a5;
             A6 = theApp[0]._a6;
             A7 = theApp[0]._a7;
+            SelectedLanguageIndex = (int)theApp[0].CurrentLanguage;
         }
         /// <summary>
         /// 选择语言命令
@@ -386,11 +386,10 @@ namespace Ixdelia.BendMaster.Module.SystemSettings.ViewModels
             // Works on a freshly imported copy rather than the theApp field, so the language is
             // saved at once. Other unsaved edits on the screen are not written here.
             List<TheApp> theApp = _theAppManager.Import();
-            // The theApp field still holds its old CurrentLanguage. When OnNavigatedFrom later
-            // saves the whole field list, that older value is written back over the language
-            // stored here.
             theApp[0].CurrentLanguage = (LangageType)SelectedLanguageIndex;
             _theAppManager.Save(theApp);
+            // The theApp field is saved again by OnNavigatedFrom, so it takes the language too.
+            this.theApp[0].CurrentLanguage = (LangageType)SelectedLanguageIndex;
         }
 
         public void OnNavigatedTo(NavigationContext navigationContext)

@@ -95,8 +95,9 @@ public class MonitorParameterViewModel : ViewModelBase, IDialogAware
             return;
         }
 
-        // Only indexes 0 to 31 inclusive are accepted, for example 32 is rejected.
-        if (Index > 31 || Index < 0)
+        // Only indexes 1 to 31 inclusive are accepted (IO addresses start at 1), for example 32 is
+        // rejected.
+        if (Index > 31 || Index < 1)
         {
             ErrorMessage = TranslationManager.GetTranslation("PointIndexOutOfRange");
             return;

@@ -366,7 +366,7 @@ namespace Ixdelia.BendMaster.Module.StatusMonitor.ViewModels
                         _isMonitorDialogOpen = true;
                         DialogParameters param = new DialogParameters();
                         param.Add("CurrentDigital", PhysicsOutputDigitalSelected);
-                        _dialogService.Show("DigitalOutputActionView", null, (arg) => { OnMonitorDialogClosed(arg); });
+                        _dialogService.Show("DigitalOutputActionView", param, (arg) => { OnMonitorDialogClosed(arg); });
                     }
                     EventAggregator.GetEvent<OperateDigitalChangedEvent>().Publish(PhysicsOutputDigitalSelected);
                 });

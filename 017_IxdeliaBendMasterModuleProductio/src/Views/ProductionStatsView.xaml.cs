@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace Ixdelia.BendMaster.Module.ProductionStates.Views
+{
+    public partial class ProductionStatsView : UserControl
+    {
+        public ProductionStatsView()
+        {
+            InitializeComponent();
+        }
+    }
+}
