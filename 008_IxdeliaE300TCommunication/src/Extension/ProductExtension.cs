@@ -49,7 +49,7 @@ namespace Ixdelia.E300T.Communication.Extension
 
                 // Scaled in decimal so that values like 12.3 times 10 give exactly 123 before
                 // flooring.
-                decimal value = decimal.Parse("".GetPointString(toUpdate.Value.ToString())) * (decimal)toUpdate.Rate;
+                decimal value = decimal.Parse("".GetPointString(toUpdate.Value.ToString(), 2)) * (decimal)toUpdate.Rate;
                 // Floor rounds toward negative infinity: 2.5 with Rate 10 gives 25, and -0.15 with
                 // Rate 10 gives -2, not -1.
                 int integerVal = (int)Math.Floor(value);
@@ -119,7 +119,7 @@ namespace Ixdelia.E300T.Communication.Extension
                     var _manager = ContainerLocator.Container.Resolve<ParameterManager>();
                     // TransitionR ignores its own value and becomes the machine zero offset plus
                     // the lower die height. For example, 100 + 80 gives 180.
-                    toUpdate.Value = _manager.GetByKey(ParameterCommand.MachineZeroOffset)
+                    toUpdate.Value = _manager.GetByKey(ParameterCommand.R_XZeroValue)
                            .GetDoubleValue() + currentStep.DownMoudle.Height.GetDoubleValue();
                 }
                 else if (prop.Name == nameof(currentStep.RTarget))
@@ -132,7 +132,7 @@ namespace Ixdelia.E300T.Communication.Extension
                     toUpdate.Value = currentStep.DownMoudle.Height.GetDoubleValue();
                 }
 
-                decimal value = decimal.Parse("".GetPointString(toUpdate.Value.ToString())) * (decimal)toUpdate.Rate;
+                decimal value = decimal.Parse("".GetPointString(toUpdate.Value.ToString(), 2)) * (decimal)toUpdate.Rate;
                 int integerVal = (int)Math.Floor(value);
                 toUpdate.Value = integerVal;
 
@@ -165,7 +165,7 @@ namespace Ixdelia.E300T.Communication.Extension
 
                 if (toUpdate.ShowCalculateValue) toUpdate.Value = toUpdate.CalculateValue;
 
-                decimal value = decimal.Parse("".GetPointString(toUpdate.Value.ToString())) * (decimal)toUpdate.Rate;
+                decimal value = decimal.Parse("".GetPointString(toUpdate.Value.ToString(), 2)) * (decimal)toUpdate.Rate;
                 int integerVal = (int)Math.Floor(value);
                 toUpdate.Value = integerVal;
 
@@ -235,7 +235,7 @@ namespace Ixdelia.E300T.Communication.Extension
                     if (prop.Name == nameof(step.TransitionR))
                     {
                         var _manager = ContainerLocator.Container.Resolve<ParameterManager>();
-                        toUpdate.Value = _manager.GetByKey(ParameterCommand.MachineZeroOffset)
+                        toUpdate.Value = _manager.GetByKey(ParameterCommand.R_XZeroValue)
                                .GetDoubleValue() + step.DownMoudle.Height.GetDoubleValue();
                     }
                     else if (prop.Name == nameof(step.RTarget))
@@ -247,7 +247,7 @@ namespace Ixdelia.E300T.Communication.Extension
                         toUpdate.Value = step.DownMoudle.Height.GetDoubleValue();
                     }
 
-                    decimal value = decimal.Parse("".GetPointString(toUpdate.Value.ToString())) * (decimal)toUpdate.Rate;
+                    decimal value = decimal.Parse("".GetPointString(toUpdate.Value.ToString(), 2)) * (decimal)toUpdate.Rate;
                     int integerVal = (int)Math.Floor(value);
                     toUpdate.Value = integerVal;
 
@@ -257,37 +257,37 @@ namespace Ixdelia.E300T.Communication.Extension
                 // Table slots are matched by key with the step index removed, so the order of the
                 // slots must agree with the controller layout. Every key looked up must be
                 // present, or First throws.
-                mdbaData[i * 35 + 0] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DestPosX)).Value);
-                mdbaData[i * 35 + 1] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DestPosR)).Value);
+                mdbaData[i * 35 + 0] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DestPosX").Value);
+                mdbaData[i * 35 + 1] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DestPosR").Value);
                 mdbaData[i * 35 + 2] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DeflectC").Value);
-                mdbaData[i * 35 + 3] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DestPosY1)).Value);
-                mdbaData[i * 35 + 4] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DestPosY2)).Value);
-                mdbaData[i * 35 + 5] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.RetreatPositionX)).Value);
+                mdbaData[i * 35 + 3] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DestPosY1").Value);
+                mdbaData[i * 35 + 4] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DestPosY2").Value);
+                mdbaData[i * 35 + 5] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "RetreatPositionX").Value);
                 // Slots set to zero are placeholders that keep the fixed width of 35.
                 mdbaData[i * 35 + 6] = 0;
                 mdbaData[i * 35 + 7] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.BeamCatchPosition)).Value);
                 mdbaData[i * 35 + 8] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.SpeedChangePoint)).Value);
-                mdbaData[i * 35 + 9] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.Decompression)).Value);
-                mdbaData[i * 35 + 10] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.OpeningPosition)).Value);
+                mdbaData[i * 35 + 9] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "Decompression").Value);
+                mdbaData[i * 35 + 10] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "OpeningPosition").Value);
                 mdbaData[i * 35 + 11] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.SafeAreaX)).Value);
                 mdbaData[i * 35 + 12] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.TransitionR)).Value);
-                mdbaData[i * 35 + 13] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.RepeatCnt)).Value);
+                mdbaData[i * 35 + 13] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "RepeatCnt").Value);
                 mdbaData[i * 35 + 14] = 0;
                 mdbaData[i * 35 + 15] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.StepDelay)).Value);
                 mdbaData[i * 35 + 16] = 0;
-                mdbaData[i * 35 + 17] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.PressingForce)).Value);
-                mdbaData[i * 35 + 18] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.PressingSpeed)).Value);
-                mdbaData[i * 35 + 19] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.WaitForRetract)).Value);
-                mdbaData[i * 35 + 20] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.HoldingTime)).Value);
-                mdbaData[i * 35 + 21] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DecompressionDA)).Value);
+                mdbaData[i * 35 + 17] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "PressingForce").Value);
+                mdbaData[i * 35 + 18] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "PressingSpeed").Value);
+                mdbaData[i * 35 + 19] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "WaitForRetract").Value);
+                mdbaData[i * 35 + 20] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "HoldingTime").Value);
+                mdbaData[i * 35 + 21] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DecompressionDA").Value);
                 mdbaData[i * 35 + 22] = 0;
-                mdbaData[i * 35 + 23] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DecompressionTimer)).Value);
-                mdbaData[i * 35 + 24] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DecompressionSpeed)).Value);
-                mdbaData[i * 35 + 25] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.Multi_BendingMode)).Value);
+                mdbaData[i * 35 + 23] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DecompressionTimer").Value);
+                mdbaData[i * 35 + 24] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DecompressionSpeed").Value);
+                mdbaData[i * 35 + 25] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "Multi_BendingMode").Value);
                 mdbaData[i * 35 + 26] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DieHeight)).Value);
                 mdbaData[i * 35 + 27] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "StopFingerLevel").Value);
-                mdbaData[i * 35 + 28] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DestPosZ1)).Value);
-                mdbaData[i * 35 + 29] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == nameof(step.DestPosZ2)).Value);
+                mdbaData[i * 35 + 28] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DestPosZ1").Value);
+                mdbaData[i * 35 + 29] = Convert.ToInt32(toWriteStepParams.First(s => s.ParameterKey.GetKeyNoStepIndex() == "DestPosZ2").Value);
                 mdbaData[i * 35 + 30] = 0;
                 mdbaData[i * 35 + 31] = 0;
                 mdbaData[i * 35 + 32] = 0;

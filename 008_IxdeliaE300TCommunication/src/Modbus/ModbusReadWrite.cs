@@ -132,11 +132,12 @@ namespace Ixdelia.E300T.Communication.Modbus
                 {
                     _stack.Clear();
                 }
+                Tuple<ReadWriteType, object, ManualResetEvent, TaskCompletionSource<int>> parameters = null;
                 try
                 {
                     // The stack is LIFO, so the newest request is served first and older ones wait
                     // behind any that arrive later.
-                    if (_stack.TryPop(out var parameters))
+                    if (_stack.TryPop(out parameters))
                     {
                         if (parameters != null)
                         {
@@ -192,6 +193,8 @@ namespace Ixdelia.E300T.Communication.Modbus
                 }
                 catch (Exception ex)
                 {
+                    // A request that throws still wakes its caller, with 1.
+                    if (parameters?.Item4.TrySetResult(1) == true) parameters.Item3?.Set();
                 }
 
                 Thread.Sleep(5);
@@ -372,7 +375,7 @@ namespace Ixdelia.E300T.Communication.Modbus
                                     var hold1 = modbusMaster.ReadHoldingRegisters(tag.Parameter.Address,
                                         tag.Parameter.NumberOfPoint);
                                     _ioCount++;
-                                    ModBusConvertHelper.ModbusConvertType(hold1, tag, tag.Parameter.Offset);
+                                    ModBusConvertHelper.ModbusConvertType(hold1, tag, 0);
                                 }
                             }
                             finally
@@ -540,9 +543,9 @@ namespace Ixdelia.E300T.Communication.Modbus
                 Monitor.Exit(_lock);
                 return 1;
             }
-            var para = tag.Parameter;
             try
             {
+                var para = tag.Parameter;
                 switch (para.RegisterType)
                 {
                     case ModbusRegisterType.Colis:
@@ -608,9 +611,9 @@ namespace Ixdelia.E300T.Communication.Modbus
             var listDictionary = new Dictionary<DataType, List<List<Tag<ModbusTagParameter>>>>();
             // Tags are grouped by data type; Bool tags and any type other than Short and Int are
             // skipped and still count as success.
-            var dataTypes = tags.GroupBy(a => a.DataType).ToDictionary(g => g.Key, g => g.ToList());
             try
             {
+                var dataTypes = tags.GroupBy(a => a.DataType).ToDictionary(g => g.Key, g => g.ToList());
                 foreach (var groups in dataTypes)
                 {
                     switch (groups.Key)
@@ -906,7 +909,7 @@ namespace Ixdelia.E300T.Communication.Modbus
                     modbusMaster = global::Modbus.Device.ModbusIpMaster.CreateIp(tcpClient);
                     modbusMaster.Transport.ReadTimeout = 1000;
                     State = CommunicationStatus.Connected;
-                    Monitor.Exit(_lock);
+                    eventAggregator.GetEvent<ReConnectEvent>().Publish();
                     Thread.Sleep(10);
                 }
                 catch (SocketException ex) when
@@ -1008,7 +1011,7 @@ namespace Ixdelia.E300T.Communication.Modbus
 
         private void MonitorModbusTCP()
         {
-            controllerHeartBeat = parameterManager.GetByKey(ParameterCommand.CONTROLLER_HEART_BEAT);
+            controllerHeartBeat = parameterManager.GetByKey(ParameterCommand.HeartBeat_Controller);
 
             while (!token.IsCancellationRequested)
             {
@@ -1025,7 +1028,7 @@ namespace Ixdelia.E300T.Communication.Modbus
                     IsReady = HeartReady(heartBeatQueue);
                     if (IsReady != lastStatus)
                     {
-                        NotifyHeartBeatStateChange?.Invoke(ConnectionType.TCP_IP, IsReady);
+                        NotifyHeartBeatStateChange?.Invoke(ConnectionType.ModbusTCP, IsReady);
                         if (AuthorityLevel == 3)
                         {
                             _tcp_Notify++;

@@ -15,8 +15,7 @@ namespace Ixdelia.E300T.Communication.Models
 
 
         /// <summary>
-        /// The offset is a word index into value, not a byte index. An offset equal to value.Length
-        /// passes the check, but any read at value[offset] then throws.
+        /// The offset is a word index into value, not a byte index.
         /// </summary>
         public static void ModbusConvertType(ushort[] value, Tag<ModbusTagParameter> tag, byte offset)
         {
@@ -24,7 +23,7 @@ namespace Ixdelia.E300T.Communication.Models
 
             if (value == null)
                 throw new ArgumentException("Input array is null!");
-            if (offset > value.Length)
+            if (offset >= value.Length)
                 throw new ArgumentException("Array offset is out of range when ConvertModbusValueType");
 
             tag.UpdateTime = DateTime.Now;
