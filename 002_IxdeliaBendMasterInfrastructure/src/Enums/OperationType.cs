@@ -33,5 +33,9 @@ namespace Ixdelia.BendMaster.Infrastructure.Enums
         /// 拷贝
         /// </summary>
         Copy,
+        /// <summary>
+        /// 保存
+        /// </summary>
+        Save,
     }
 }

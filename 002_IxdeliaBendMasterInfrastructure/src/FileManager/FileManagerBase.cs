@@ -43,6 +43,7 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
                             File.Delete(backPath);
                         }
                     }
+                    res = true;
                     break;
                 }
             }

@@ -1,3 +1,4 @@
+using Ixdelia.BendMaster.Infrastructure.Utils;
 using Ixdelia.BendMaster.UI.Components;
 using Ixdelia.BendMaster.UI.Models;
 using Newtonsoft.Json;
@@ -158,6 +159,8 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
 
                                     }
                                 }
+
+                                product.Steps = OPCUAProductConverter.ConvertToProduct(jsonData).Steps;
 
                                 product.RobotSteps=new ObservableCollection<RobotStep>();
 

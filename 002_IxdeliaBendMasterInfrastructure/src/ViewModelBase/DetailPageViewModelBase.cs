@@ -67,10 +67,11 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
         public DetailPageViewModelBase(IContainerProvider provider) : base(provider)
         {
             NavigateCommand = new DelegateCommand<NavigationParameter>(NavigateDetail);
+            CallKeyBoardCommand = new DelegateCommand<Parameter>(CallKeyBoard);
+            parameterManager = ParameterManager;
             regionManager = provider.Resolve<IRegionManager>();
             dialogService = provider.Resolve<IDialogService>();
-            // Keeps the point counts in step when a parameter changes elsewhere; parameterManager
-            // must be set before the event fires.
+            // Keeps the point counts in step when a parameter changes elsewhere.
             EventAggregator.GetEvent<DecNumChangeEvent>().Subscribe(DecNumChange);
         }
 

@@ -1,5 +1,6 @@
 using Ixdelia.BendMaster.Infrastructure.Attributes;
 using Ixdelia.BendMaster.Infrastructure.Enums;
+using Ixdelia.BendMaster.Infrastructure.Events;
 using Ixdelia.BendMaster.Infrastructure.Models;
 using Newtonsoft.Json.Linq;
 using Prism.Commands;
@@ -208,6 +209,10 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
             EventAggregator = provider.Resolve<IEventAggregator>();
             TranslationManager = provider.Resolve<ITranslationManager>();
             ThemeManager = provider.Resolve<IThemeManager>();
+            ParameterManager = provider.Resolve<ParameterManager>();
+            TranslationManager.CultureUpdateEvent += TranslationManager_CultureUpdateEvent;
+            EventAggregator.GetEvent<AuthorityChangeEvent>().Subscribe(AuthorityChange);
+            EventAggregator.GetEvent<UnitChangeEvent>().Subscribe(UnitChangeSubscribe);
             LoadedCommand = new DelegateCommand(LoadedMethod);
             UnloadedCommand = new DelegateCommand(UnloadedMethod);
         }
