@@ -5,17 +5,16 @@ using Ixdelia.BendMaster.Module.Production;
 using Ixdelia.BendMaster.Module.ProductionStates;
 using Ixdelia.BendMaster.Module.StatusMonitor;
 using Ixdelia.BendMaster.Module.SystemSettings;
-using Ixdelia.BendMaster.UI.Events;
 using Ixdelia.BendMaster.Infrastructure.Events;
+using Ixdelia.BendMaster.Infrastructure.ExternalServices;
 using Ixdelia.BendMaster.Infrastructure.FileManager;
 using Ixdelia.BendMaster.Infrastructure.Interfaces;
 using Ixdelia.BendMaster.Infrastructure.Models;
 using Ixdelia.BendMaster.Infrastructure.Repositories;
+using Ixdelia.BendMaster.Infrastructure.ViewModels;
+using Ixdelia.BendMaster.Infrastructure.Views;
 using Ixdelia.BendMaster.UI.Components;
-using Ixdelia.BendMaster.UI.IService;
-using Ixdelia.BendMaster.UI.Service;
-using Ixdelia.BendMaster.UI.ViewModels;
-using Ixdelia.BendMaster.UI.Views;
+using Ixdelia.BendMaster.UI.Interfaces;
 using LiveChartsCore;
 using LiveChartsCore.SkiaSharpView;
 using Prism.Ioc;
@@ -115,6 +114,7 @@ namespace BendMaster
 
         protected override void OnStartup(StartupEventArgs e)
         {
+            base.EnsureSafeEvent += App_EnsureSafeEvent;
             base.OnStartup(e);
             // 全局字体 Skiasharp
             LiveCharts.Configure(config => config.HasGlobalSKTypeface(SkiaSharp.SKFontManager.Default.MatchCharacter('汉')));
@@ -137,6 +137,31 @@ namespace BendMaster
             base.Initialize();
         }
 
+
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            TranslationManager translation = new TranslationManager();
+            containerRegistry.RegisterInstance<ITranslationManager>(translation);
+            containerRegistry.RegisterInstance(translation);
+            containerRegistry.RegisterInstance<IThemeManager>(new ThemeManager());
+            ParameterManager parameterManager = ParameterManager.CreateJsonAESParameterManager(AppDomain.CurrentDomain.BaseDirectory + "Parameter.pa");
+            containerRegistry.RegisterInstance(parameterManager);
+            parameterManager.Import();
+            // The three services are single instances, set here because InitTheApp uses them.
+            _robotManager = new RobotManager();
+            _tcpServer = new TcpServer();
+            _bendingMachine = new E300T();
+            containerRegistry.RegisterInstance(_robotManager);
+            containerRegistry.RegisterInstance(_tcpServer);
+            containerRegistry.RegisterInstance(_bendingMachine);
+            containerRegistry.RegisterSingleton<OrderRepository>();
+            containerRegistry.RegisterDialogWindow<BendMaster.Views.DialogWindow>();
+            containerRegistry.RegisterDialog<SelfMessageBox, SelfMessageBoxViewModel>("SelfMessageBox");
+            containerRegistry.RegisterDialog<KeyBoard, KeyBoardViewModel>("KeyBoard");
+            containerRegistry.RegisterDialog<MessagePopup, MessagePopupViewModel>("MessagePopup");
+            containerRegistry.RegisterDialog<FileRepeatAware, FileRepeatAwareViewModel>("FileRepeatAware");
+            RegisterFileManager(containerRegistry);
+        }
 
         protected override void ConfigureModuleCatalog(IModuleCatalog moduleCatalog)
         {
@@ -196,11 +221,11 @@ namespace BendMaster
             {
                 // 展示页面 第一次进入页面的时候 数据为空 创建一个新的实体类 对象 
                 TheApp theApp = new TheApp();
-                theApp.CurrentLanguage = LangageType.中文;
-                theApp.CurrentThemeColor = ThemeType.FrenchBlue;
+                theApp.CurrentLanguage = LangageType.zh_CN;
+                theApp.CurrentThemeColor = ThemeType.Dark;
                 theApp.CurrentProductName = "Product01";
-                theApp.CurrentLengthUnit = Ixdelia.BendMaster.Infrastructure.Enums.LengthUnit.毫米mm;
-                theApp.CurrentPressureUnit = Ixdelia.BendMaster.Infrastructure.Enums.PressureUnit.吨;
+                theApp.CurrentLengthUnit = Ixdelia.BendMaster.Infrastructure.Enums.LengthUnit.mm;
+                theApp.CurrentPressureUnit = Ixdelia.BendMaster.Infrastructure.Enums.PressureUnit.ton;
                 theAppManager.Save(theApp);
             }
             // 强制设置Qt插件路径，覆盖环境变量
@@ -209,8 +234,6 @@ namespace BendMaster
             // folder rather than any inherited environment value.
             Environment.SetEnvironmentVariable("QT_QPA_PLATFORM_PLUGIN_PATH", pluginsPath);
 
-            // _robotManager, _tcpServer and _bendingMachine are only declared here; they must be
-            // assigned before InitTheApp runs or these calls fail.
             _robotManager.Robot.IPAddress = dbs[0].RobotIP;
             // 连接机器人
             _ = Task.Run(() =>

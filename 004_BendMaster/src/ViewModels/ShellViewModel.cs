@@ -1,7 +1,6 @@
 using Ixdelia.BendMaster.Infrastructure.Events;
 using Ixdelia.BendMaster.Infrastructure.Models;
 using Ixdelia.BendMaster.Module.Production.Views;
-using Prism.Dialogs;
 using Prism.Ioc;
 using System;
 using System.Windows;
