@@ -1,7 +1,8 @@
 using Ixdelia.BendMaster.Infrastructure;
-using Ixdelia.BendMaster.Infrastructure.Common;
 using Ixdelia.BendMaster.Infrastructure.ViewModelBase;
+using Ixdelia.BendMaster.Module.Navigation.ViewModels;
 using Ixdelia.BendMaster.Module.Navigation.Views;
+using Ixdelia.E300T.Module.State.ViewModels;
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
@@ -15,6 +16,11 @@ namespace Ixdelia.BendMaster.Module.Navigation
         public NavigationModule(IRegionManager regionManager)
         {
             _regionManager = regionManager;
+        }
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterDialog<AlarmPopup, AlarmPopupViewModel>("AlarmPopup");
+            containerRegistry.RegisterDialog<RegisterLicenseInputView, RegisterLicenseInputViewModel>("RegisterLicenseInputView");
         }
         public void OnInitialized(IContainerProvider containerProvider)
         {

@@ -109,7 +109,6 @@ namespace Ixdelia.BendMaster.Module.Navigation.ViewModels
         }
         protected override void LoadedMethod()
         {
-            base.LoadedMethod();
             // The licence check runs off the UI thread; the dialog is then marshalled back to the
             // dispatcher.
             Task.Run(() =>
@@ -132,7 +131,7 @@ namespace Ixdelia.BendMaster.Module.Navigation.ViewModels
                         {
                             Application.Current.Dispatcher.Invoke(() =>
                             {
-                                MessageShow(MessageBoxStyle.OK, "注册成功，请重启软件并重新加载配置!");
+                                MessageShow(MessageBoxStyle.Success, "注册成功，请重启软件并重新加载配置!");
                             });
                         }
                     });
@@ -232,6 +231,8 @@ namespace Ixdelia.BendMaster.Module.Navigation.ViewModels
                     _orderRepository.AddAlarmParameter(item);
                 }
 
+                Application.Current.Dispatcher.Invoke(() =>
+                {
                 CurrentAlarms.AddRange(e300TAddList);
                 CurrentAlarms.AddRange(robotAddList);
 
@@ -246,12 +247,13 @@ namespace Ixdelia.BendMaster.Module.Navigation.ViewModels
                 {
                     CurrentAlarms.Remove(item);
                 }
+                });
 
 
                 // Rebuilt from CurrentAlarms after the removals, so the next pass compares against
                 // what is actually shown, split by device. Instances removed above drop out here
                 // as well.
-                oldE300TAlarms = CurrentAlarms.Where(a => a.Device == DeviceType.E300T).ToList();
+                oldE300TAlarms = CurrentAlarms.Where(a => a.Device == DeviceType.E300t).ToList();
                 oldRobotAlarms = CurrentAlarms.Where(a => a.Device == DeviceType.Robot).ToList();
 
                 HasAlarms = CurrentAlarms.Count > 0;
@@ -296,7 +298,7 @@ namespace Ixdelia.BendMaster.Module.Navigation.ViewModels
                 }
                 else
                 {
-                    CurrentAlarms.Clear();
+                    Application.Current.Dispatcher.Invoke(() => CurrentAlarms.Clear());
                 }
 
                 // The polling loop runs on a pool thread for the life of the view model and

@@ -1,7 +1,7 @@
 using Ixdelia.BendMaster.Infrastructure;
 using Ixdelia.BendMaster.Infrastructure.StaticMethods;
 using Ixdelia.BendMaster.Infrastructure.ViewModelBase;
-using Ixdelia.BendMaster.Safe;
+using Ixdelia.E300T.Safe;
 using Newtonsoft.Json;
 using Prism.Commands;
 using Prism.Ioc;
@@ -92,7 +92,7 @@ namespace Ixdelia.BendMaster.Module.Navigation.ViewModels
 				AesFileHelper.Write(json, licensePath, SystemSetting.SafeKey, FileMode.Create);
 
 				string dospath = "C:\\Windows\\ModifyWin10\\HackBGRT\\";
-				if (File.Exists(dospath))
+				if (File.Exists(dospath + "install_silent.bat"))
 				{
 					StartDOS(dospath, "install_silent.bat");
 				}
@@ -138,7 +138,7 @@ namespace Ixdelia.BendMaster.Module.Navigation.ViewModels
 			// The token is the first MAC id, then "_", the disk serial, then ";EBendMaster". For
 			// example, MAC "M" and disk "D" give "M_D;EBendMaster". It is encrypted before it goes
 			// into the QR code.
-			string systoken = HardwareHelper.GetMacId()[0];
+			string systoken = HardwareHelper.GetMacId();
 			systoken += "_";
 			systoken += HardwareHelper.GetdiskSerialNumber();
 			systoken += ";";
