@@ -1,5 +1,7 @@
 using System;
 using System.Xml.Serialization;
+using Ixdelia.E300T.Infrastructure.ExcelHelper;
+using Ixdelia.E300T.Infrastructure.Interfaces;
 using Prism.Ioc;
 
 namespace Ixdelia.E300T.TimeLockTool
@@ -16,11 +18,12 @@ namespace Ixdelia.E300T.TimeLockTool
 
 
         public Func<bool> CanExport { get; }
-        public TimeLockExport Instance => _instance;
+        public static TimeLockExport Instance => _instance;
 
         public void Export(string filePath)
         {
-            
+            var manager = provider.Resolve<IFileManager<TimeLockManager>>().Import()[0];
+            new TimeLockOp(filePath).Save(manager.ToEntity);
         }
     }
 }

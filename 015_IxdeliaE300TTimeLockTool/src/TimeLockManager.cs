@@ -8,6 +8,7 @@ using System.Xml.Serialization;
 using Ixdelia.E300T.Infrastructure.ExcelHelper;
 using Ixdelia.E300T.Infrastructure.Interfaces;
 using Ixdelia.E300T.Safe;
+using Newtonsoft.Json;
 
 namespace Ixdelia.E300T.TimeLockTool
 {
@@ -211,6 +212,7 @@ namespace Ixdelia.E300T.TimeLockTool
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
 
+        [JsonIgnore]
         public List<TimeLockEntity> ToEntity { 
          get
             {
