@@ -128,13 +128,13 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             // happens if no TabItem is selected.
             if (SelectedTab is System.Windows.Controls.TabItem tabItem)
             {
-                if (tabItem.Header.ToString() == "UpMoudle")
+                if (tabItem.Header.ToString() == "上模")
                 {
                     // This clears the picture on the library object itself, not on a copy, so the
                     // change stays visible in the list.
                     if(SelectedUpMoudle!=null)SelectedUpMoudle.ImageStr = null;
                 }
-                else if (tabItem.Header.ToString() == "DownMoudle")
+                else if (tabItem.Header.ToString() == "下模")
                 {
                     if (SelectedDownMoudle != null) SelectedDownMoudle.ImageStr = null;
                 }
@@ -154,7 +154,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 {
                     if (SelectedUpMoudle == null) return;
                     DialogParameters parameters = new DialogParameters();
-                    parameters.Add("ToolType", ToolType.Up);
+                    parameters.Add("ToolType", ToolType.Punch);
                     // A clone is returned so that edits made by the caller do not change the entry
                     // held in the library list.
                     parameters.Add("UpMoudle", SelectedUpMoudle.Clone());
@@ -164,7 +164,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 {
                     if (SelectedDownMoudle == null) return;
                     DialogParameters parameters = new DialogParameters();
-                    parameters.Add("ToolType", ToolType.Down);
+                    parameters.Add("ToolType", ToolType.Die);
                     parameters.Add("DownMoudle", SelectedDownMoudle.Clone());
                     RequestClose.Invoke(new DialogResult(ButtonResult.OK, parameters));
                 }

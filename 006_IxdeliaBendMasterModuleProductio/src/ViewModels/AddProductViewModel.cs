@@ -12,7 +12,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Input;
 using Ixdelia.BendMaster.Infrastructure.Enums;
-using Ixdelia.BendMaster.UI.ViewModels.Dialogs;
 using Ixdelia.BendMaster.Infrastructure.Utils;
 
 namespace Ixdelia.BendMaster.Module.Production.ViewModels
@@ -97,13 +96,13 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
         /// </summary>
         private void Comfirm()
         {
-            if (string.IsNullOrEmpty(ProgramName)) { MessageShow(MessageBoxStyle.MessageBoxInformation, "程序名不可为空!", null); return; }
+            if (string.IsNullOrEmpty(ProgramName)) { MessageShow(MessageBoxStyle.Tip, "程序名不可为空!", null); return; }
             string programString = "";
             // A false result means the machine has no program by this name. In that case the out
             // string is not used.
-            if (_bendingMachineService.GetProgramInfo(ProgramName, out programString) == false) // 尝试从机器下载
+            if (_bendingMachineService.GetProgramInfo(ProgramName, ref programString) == false) // 尝试从机器下载
             {
-                this.MessageShow(MessageBoxStyle.MessageBoxInformation, "没有找到对应的程序", null);
+                this.MessageShow(MessageBoxStyle.Tip, "没有找到对应的程序", null);
                 return;
             }
             else

@@ -1,6 +1,5 @@
 using Ixdelia.BendMaster.Infrastructure.Enums;
 using Ixdelia.BendMaster.Infrastructure.FileManager;
-using Ixdelia.BendMaster.Infrastructure.FileManager.Entity;
 using Ixdelia.BendMaster.Infrastructure.Interfaces;
 using Ixdelia.BendMaster.Infrastructure.Models;
 using Ixdelia.BendMaster.Infrastructure.Utils;
@@ -202,7 +201,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             GetFocusCommand = new DelegateCommand(GetFocus);
 
             // 条码扫描命令
-            BarcodeScannedCommand = new RelayCommand<KeyEventArgs>(ExecuteBarcodeScanned);
+            BarcodeScannedCommand = new DelegateCommand<KeyEventArgs>(ExecuteBarcodeScanned);
 
             UpdateBendProgramNameCommand = new DelegateCommand(UpdateBendProgramName);
             //手动切换后设置为false，防止一直循环加载
@@ -242,7 +241,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
 
                 if (ProductShowList.Count > 1)
                 {
-                    this.MessageShow(MessageBoxStyle.Prompt, "请选择合适的程序加载!");
+                    this.MessageShow(MessageBoxStyle.Tip, "请选择合适的程序加载!");
                     return;
                 }
 
@@ -320,6 +319,11 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         {
                             NewProduct.RobotSteps.Add(new RobotStep());
                         }
+                        //新产品初始化A-D四个料区
+                        for (int i = 0; i < 4; i++)
+                        {
+                            NewProduct.ZoneData.Add(new MaterialPickingData());
+                        }
                         //保存到数据库
                         _productManager.Save(NewProduct);
 
@@ -358,7 +362,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             }
 
             //确认删除吗
-            var result = this.MessageShow(MessageBoxStyle.Quest, $"是否要删除当前选中程序？");
+            var result = this.MessageShow(MessageBoxStyle.Confirm, $"是否要删除当前选中程序？");
             if (result)
             {
                 //保存当前要索引的位置
@@ -379,17 +383,13 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                     ProductShowList[i].Id = i + 1;
                 }
                 //设置定位到附近的某个产品
-                if (SelectedIndex == ProductShowList.Count - 1)
+                if (lastIndex >= ProductShowList.Count)
                 {
-                    SelectedIndex = lastIndex - 1;
-                }
-                else if (ProductShowList.Count > 0)
-                {
-                    SelectedIndex++;
+                    SelectedIndex = ProductShowList.Count - 1;
                 }
                 else
                 {
-                    SelectedIndex = 0;
+                    SelectedIndex = lastIndex;
                 }
                 // A selection of -1 means the list is empty, so the current product is cleared.
                 if (SelectedIndex != -1)
@@ -430,7 +430,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             if (!_robotManager.IsHomePoint(coordinateListRobot))
             {
                 // Nothing is loaded and the dialog stays open until the robot is back home.
-                this.MessageShow(MessageBoxStyle.MessageBox, $"机器人不在Home点位置，请先回到Home点");
+                this.MessageShow(MessageBoxStyle.Warn, $"机器人不在Home点位置，请先回到Home点");
                 return;
             }
 
@@ -447,9 +447,9 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                     //3判断折弯机是否停止
                     if (_bendingMachinceService != null)
                     {
-                        if (_bendingMachinceService.MachineStatus== BendingMachineStatus.STOPPED)
+                        if (_bendingMachinceService.MachineStatus== BendingMachineStatus.MachineRun)
                         {
-                            this.MessageShow(MessageBoxStyle.MessageBox, $"请先停止E300T再切换工件");
+                            this.MessageShow(MessageBoxStyle.Warn, $"请先停止E300T再切换工件");
                             return;
                         }
                     }
@@ -486,7 +486,8 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 }
                 else
                 {
-                    this.MessageShow(MessageBoxStyle.Prompt, $"没有输入E300T程序名或机器人程序名!");
+                    this.MessageShow(MessageBoxStyle.Tip, $"没有输入E300T程序名或机器人程序名!");
+                    return;
                 }
             }
             //将当前加载的产品名存放入软件状态文件夹数据库里

@@ -56,7 +56,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
         private bool _Dragging;
         private HttpListener httpListener;
         private Thread httpThread;
-        private const string UploadPageHtml = @"
+        internal const string UploadPageHtml = @"
             <!DOCTYPE html>
             <html>
             <head>
@@ -134,7 +134,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
 
         public string? UrlTextBlock { get; private set; }
         private int _selectedTabIndex;
-        private EditMode _currentMode = EditMode.ModifyLength;
+        private EditMode _currentMode = EditMode.Block;
         private volatile bool _shouldStop = false;
         private IBendingMachine _bendingMachineService;
         private SimpleHttpServer? _server;
@@ -185,7 +185,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 var orders = _orderRepository.GetByOrderNumber(newOrderName);
                 if (orders != null)
                 {
-                    MessageShow(MessageBoxStyle.Warning, "当前产品已存在重名订单，已为您加载该订单信息!");
+                    MessageShow(MessageBoxStyle.Warn, "当前产品已存在重名订单，已为您加载该订单信息!");
                     this.OrderCount = orders.OrderQuantity;
 
                     this.DefectCount = orders.DefectiveQuantity;
@@ -214,20 +214,20 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 SetProperty(ref _SelectedTool, value);
                 if (value == null || isUpdating) return;
                 isUpdating = true;
-                if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() == ToolForDataGrid.Count())
+                if (CurrentMode == EditMode.Block && ToolConfiguration.Count() == ToolForDataGrid.Count())
                 {
                     SelectedToolInList = ToolForDataGrid.FirstOrDefault(x => x.IsWithin(value));
                 }
-                else if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() != ToolForDataGrid.Count())
+                else if (CurrentMode == EditMode.Block && ToolConfiguration.Count() != ToolForDataGrid.Count())
                 {
                     SelectedToolInList = ToolForDataGrid.FirstOrDefault(x => SelectedTool.IsWithin(x));
                 }
-                else if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() != ToolForDataGrid.Count())
+                else if (CurrentMode == EditMode.Block && ToolConfiguration.Count() != ToolForDataGrid.Count())
                 {
                     SelectedToolInList = ToolForDataGrid.FirstOrDefault(x => SelectedTool.IsWithin(x));
 
                 }
-                else if (CurrentMode == EditMode.ADDTool)
+                else if (CurrentMode == EditMode.Single)
                 {
                     ToolModel ToolInDataGrid = ToolForDataGrid.FirstOrDefault(s => s.IsWithin(value));
                     _selectedTool_Save = ToolConfiguration_Save.FirstOrDefault(s => value.IsWithin(s));
@@ -269,7 +269,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 SetProperty(ref _SelectedToolInList, value);
                 if (value == null || isUpdating) return;
                 isUpdating = true;
-                if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() == ToolForDataGrid.Count())
+                if (CurrentMode == EditMode.Block && ToolConfiguration.Count() == ToolForDataGrid.Count())
                 {
                     SelectedTool = ToolConfiguration.FirstOrDefault(x => x.IsWithin(value));
                     SelectedTool.IsSelected = true;
@@ -278,14 +278,14 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         if (!SelectedTool.IsWithin(item)) item.IsSelected = false;
                     }
                 }
-                else if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() != ToolForDataGrid.Count())
+                else if (CurrentMode == EditMode.Block && ToolConfiguration.Count() != ToolForDataGrid.Count())
                 {
                     SelectedTool = ToolConfiguration.FirstOrDefault(x => x.IsWithin(value));
                     SelectedTool.IsSelected = true;
 
                 }
 
-                else if (CurrentMode == EditMode.ADDTool)
+                else if (CurrentMode == EditMode.Single)
                 {
                     SelectedTool = ToolConfiguration.FirstOrDefault(x => x.IsWithin(value));
                     SelectedTool.IsSelected = true;
@@ -498,22 +498,22 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
         {
             if (string.IsNullOrWhiteSpace(OrderNumber))
             {
-                MessageShow(MessageBoxStyle.Error, "订单号不能为空!");
+                MessageShow(MessageBoxStyle.Fail, "订单号不能为空!");
                 return;
             }
             if (OrderCount <= 0)
             {
-                MessageShow(MessageBoxStyle.Error, "请设置合理的订单数量!");
+                MessageShow(MessageBoxStyle.Fail, "请设置合理的订单数量!");
                 return;
             }
             if (ProductionCount < 0 || ProductionCount < DefectCount)
             {
-                MessageShow(MessageBoxStyle.Error, "请设置合理的已生产数量数量!");
+                MessageShow(MessageBoxStyle.Fail, "请设置合理的已生产数量数量!");
                 return;
             }
             if (DefectCount < 0)
             {
-                MessageShow(MessageBoxStyle.Error, "请设置合理的不良品数量数量!");
+                MessageShow(MessageBoxStyle.Fail, "请设置合理的不良品数量数量!");
                 return;
             }
             var _order = _orderRepository.GetByOrderNumber(OrderNumber);
@@ -556,18 +556,18 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 {
                     ToolType toolType = arg.Parameters.GetValue<ToolType>("ToolType");
                     ToolModel newTool = new ToolModel();
-                    if (toolType == ToolType.Up)
+                    if (toolType == ToolType.Punch)
                     {
-                        List<double> freeArea = CalculateFreeArea(ToolType.Up);
+                        List<double> freeArea = CalculateFreeArea(ToolType.Punch);
                         if (freeArea[1] == 0)
                         {
-                            MessageShow(MessageBoxStyle.Warning, "Message66");
+                            MessageShow(MessageBoxStyle.Warn, "Message66");
                             return;
                         }
                         UpMoudle upMoudle = arg.Parameters.GetValue<UpMoudle>("UpMoudle");
                         newTool = new ToolModel
                         {
-                            Type = ToolType.Up,
+                            Type = ToolType.Punch,
                             ToolName = upMoudle.UpMoudleName,
                             Length = freeArea[1],
                             Location = freeArea[0],
@@ -576,18 +576,18 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                             Radius = Convert.ToDouble(upMoudle.Ra.Value)
                         };
                     }
-                    else if (toolType == ToolType.Down)
+                    else if (toolType == ToolType.Die)
                     {
-                        List<double> freeArea = CalculateFreeArea(ToolType.Down);
+                        List<double> freeArea = CalculateFreeArea(ToolType.Die);
                         if (freeArea[1] == 0)
                         {
-                            MessageShow(MessageBoxStyle.Warning, "Message66");
+                            MessageShow(MessageBoxStyle.Warn, "Message66");
                             return;
                         }
                         DownMoudle downMoudle = arg.Parameters.GetValue<DownMoudle>("DownMoudle");
                         newTool = new ToolModel
                         {
-                            Type = ToolType.Down,
+                            Type = ToolType.Die,
                             ToolName = downMoudle.DownMoudleName,
                             Length = freeArea[1],
                             Location = freeArea[0],
@@ -616,7 +616,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         ToolModel temData = new ToolModel(SelectedToolInList);
                         if (length > this.MachineWidth)
                         {
-                            MessageShow(MessageBoxStyle.Warning, "输入值超出模具最大长度，请重新输入！");
+                            MessageShow(MessageBoxStyle.Warn, "输入值超出模具最大长度，请重新输入！");
                             return;
                         }
                         else
@@ -625,13 +625,13 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         }
                         if (Convert.ToDouble(SelectedTool.Length) == Convert.ToDouble(length)) return;
 
-                        if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() == ToolForDataGrid.Count())
+                        if (CurrentMode == EditMode.Block && ToolConfiguration.Count() == ToolForDataGrid.Count())
                         {
                             ToolConfiguration_Save.FirstOrDefault(s => s.ToolName == temData.ToolName).Length = Convert.ToDouble(length);
                             SelectedTool.Length = Convert.ToDouble(length);
                             SelectedToolInList.Length = Convert.ToDouble(length);
                         }
-                        else if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() != ToolForDataGrid.Count())
+                        else if (CurrentMode == EditMode.Block && ToolConfiguration.Count() != ToolForDataGrid.Count())
                         {
                             ToolConfiguration_Save.FirstOrDefault(s => s.IsWithin(temData)).Length = Convert.ToDouble(length);
                         }
@@ -646,14 +646,14 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         temData.Location += oldpostion - position;
                         if (Convert.ToDouble(SelectedTool.Location) == Convert.ToDouble(position)) return;
 
-                        if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() == ToolForDataGrid.Count())
+                        if (CurrentMode == EditMode.Block && ToolConfiguration.Count() == ToolForDataGrid.Count())
                         {
 
                             ToolConfiguration_Save.FirstOrDefault(s => s.IsWithin(temData)).Location = Convert.ToDouble(position);
                             SelectedTool.Location = Convert.ToDouble(position);
                             SelectedToolInList.Location = Convert.ToDouble(position);
                         }
-                        else if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() != ToolForDataGrid.Count())
+                        else if (CurrentMode == EditMode.Block && ToolConfiguration.Count() != ToolForDataGrid.Count())
                         {
                             ToolConfiguration_Save.FirstOrDefault(s => s.IsWithin(temData)).Location = Convert.ToDouble(position);
                             double zoomOut = temData.Location - Convert.ToDouble(position);
@@ -678,13 +678,13 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
         {
             if (SelectedTool == null || SelectedToolInList == null) return;
 
-            if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() == ToolForDataGrid.Count())
+            if (CurrentMode == EditMode.Block && ToolConfiguration.Count() == ToolForDataGrid.Count())
             {
                 ToolConfiguration.Remove(SelectedTool);
                 ToolForDataGrid.Remove(SelectedToolInList);
                 ToolConfiguration_Save.Remove(ToolConfiguration_Save.FirstOrDefault(x => SelectedTool.IsWithin(x)));
             }
-            else if (CurrentMode == EditMode.ModifyLength && ToolConfiguration.Count() != ToolForDataGrid.Count())
+            else if (CurrentMode == EditMode.Block && ToolConfiguration.Count() != ToolForDataGrid.Count())
             {
                 ToolModel rembTool = new ToolModel(SelectedToolInList);
                 //防止IsWithin 报错
@@ -751,7 +751,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                                     ToolForDataGrid.Add(EventCorrelation(item));
                                 }
                                 IsMoudlePropertiesModified = false;
-                                CurrentMode = EditMode.ModifyLength;
+                                CurrentMode = EditMode.Block;
                                 SelectedTool = null;
                             }
 

@@ -1,10 +1,10 @@
 using Ixdelia.BendMaster.Infrastructure.Enums;
 using Ixdelia.BendMaster.Infrastructure.Events;
 using Ixdelia.BendMaster.Infrastructure.ExternalServices;
+using Ixdelia.BendMaster.Infrastructure.FileManager;
 using Ixdelia.BendMaster.Infrastructure.Interfaces;
 using Ixdelia.BendMaster.Infrastructure.Models;
 using Ixdelia.BendMaster.Infrastructure.Repositories;
-using Ixdelia.BendMaster.Infrastructure.Services;
 using Ixdelia.BendMaster.Infrastructure.StaticMethods;
 using Ixdelia.BendMaster.Infrastructure.Utils;
 using Ixdelia.BendMaster.Infrastructure.ViewModelBase;
@@ -390,6 +390,50 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
         public RobotManager _robotManager { get; set; }
         public IBendingMachine _bendingMachineService { get; set; }
         public IDialogService _dialogService { get; set; }
+
+        public ProductionViewModel(IContainerProvider provider,
+                                   RobotManager robotManager,
+                                   IBendingMachine bendingMachineService,
+                                   TcpServer tcpServer,
+                                   OrderRepository orderRepository,
+                                   IFileManager<TheApp> theAppManager,
+                                   IFileManager<Product> productManager) : base(provider)
+        {
+            _robotManager = robotManager;
+            _bendingMachineService = bendingMachineService;
+            _dialogService = provider.Resolve<IDialogService>();
+            _orderRepository = orderRepository;
+            _theAppManager = theAppManager;
+            theApp = _theAppManager.Import();
+            _tcpServer = tcpServer;
+            _productManager = productManager;
+            _analogStream = new JsonIOStream<ObservableCollection<Analog>>();
+            IOSettingFilePath = AppDomain.CurrentDomain.BaseDirectory + "Monitor";
+            CurrentPlateSetting = new List<MaterialPickingData>();
+
+            StartCommand = new DelegateCommand(OnStart);
+            StopCommand = new DelegateCommand(OnStop);
+            ClearAlarmCommand = new DelegateCommand(OnClearAlarm);
+            OpenProductManagementCommand = new DelegateCommand(OnOpenProductManagement);
+            OpenRobotBasicOperationCommand = new DelegateCommand(OnOpenRobotBasicOperation);
+            OpenMaterialPickingCommand = new DelegateCommand(OnOpenMaterialPicking);
+            DelayedStopCommand = new DelegateCommand(OnProgramEndStop);
+            OpenProductDetialInfoCommand = new DelegateCommand(OpenProductDetialInfo);
+
+            _robotManager.PropertyChanged += OnRobotManagerPropertyChanged;
+            if (_bendingMachineService is INotifyPropertyChanged machine)
+            {
+                machine.PropertyChanged += OnE300tPropertyChanged;
+            }
+            _tcpServer.OnProductReceived += OnNewProductReceived;
+
+            // 加载IO映射
+            AnalysisIOSetting(AnalogImport("VirtualInputAnalogs"));
+            FirstLoad();
+            // The pick loop also counts finished pieces, so ProductionCounter is not started.
+            RefreshRemainPlaneThread = new Thread(CheckMaterialAsync) { IsBackground = true };
+            RefreshRemainPlaneThread.Start();
+        }
         // 这个方法用于切换到产品详细信息页面
         private void OpenProductDetialInfo()
         {
@@ -402,7 +446,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 }
                 else
                 {
-                    MessageShow(MessageBoxStyle.Error, "当前未加载任何产品!");
+                    MessageShow(MessageBoxStyle.Fail, "当前未加载任何产品!");
                     return;
                 }
                 // The order is reloaded after OK, so changes made in the dialog show up on this
@@ -457,7 +501,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         break;
                 }
             }
-            else if (e.PropertyName == nameof(E300T.CurrentStepIndex))
+            else if (e.PropertyName == nameof(IBendingMachine.CurrentStepIndex))
             {
                 // Both pagers follow the machine's current step, so the robot page stays on the
                 // same bend.
@@ -497,12 +541,12 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 // have its program switched.
                 if (_bendingMachineService.MachineStatus == null)
                 {
-                    MessageShow(MessageBoxStyle.Warning, "不能获取E300T的状态");
+                    MessageShow(MessageBoxStyle.Warn, "不能获取E300T的状态");
                     return;
                 }
                 if (_bendingMachineService.MachineStatus == BendingMachineStatus.MachineRun)
                 {
-                    MessageShow(MessageBoxStyle.Warning, "请先停止E300T再切换工件");
+                    MessageShow(MessageBoxStyle.Warn, "请先停止E300T再切换工件");
                     return;
                 }
             }
@@ -514,13 +558,13 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             _bendingMachineService.GetProgramInfo(theApp[0].CurrentProductName, ref runningSteps);
             if (!ret2)
             {
-                MessageShow(MessageBoxStyle.Error, "没有找到对应的程序");
+                MessageShow(MessageBoxStyle.Fail, "没有找到对应的程序");
                 return;
             }
             CurrentE300TProduct = _productManager.Import().FirstOrDefault(x => x.ProgramName == theApp[0].CurrentProductName);      
             if (CurrentE300TProduct == null)
             {
-                MessageShow(MessageBoxStyle.Error, "未找到折弯机程序！");
+                MessageShow(MessageBoxStyle.Fail, "未找到折弯机程序！");
                 return;
             };
             // The steps read from the bending machine are merged into the stored product, so the
@@ -781,7 +825,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                             DialogParameters parm = new DialogParameters();
                             parm.Add("Notifi", new NotificationContent()
                             {
-                                MessageStyle = MessageBoxStyle.Error,
+                                MessageStyle = MessageBoxStyle.Fail,
                                 Message = "机器人通讯异常！"
                             });
                             // Dialogs must be opened on the UI thread. This loop runs on a worker
@@ -1055,7 +1099,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
         {
             // Pages are 1-based, so page n maps to Steps[n - 1]. The same number is sent as the
             // machine's bend index.
-            if (CurrentE300TProduct?.Steps.Count != 0)
+            if (CurrentE300TProduct?.Steps.Count > 0)
             {
                 E300TCurrentStep = CurrentE300TProduct?.Steps[(int)newPageIndex - 1];
                 _bendingMachineService.SetBendIndex((int)newPageIndex);
@@ -1095,7 +1139,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 // Servo, motion mode and single-cycle mode are set before the program runs. Every
                 // start repeats them, including a restart after an earlier run.
                 _robotManager.SetServoOn(true);
-                _robotManager.RobotRuningchange(MotionMode.TeachingOrPlayback);
+                _robotManager.RobotRuningchange(MotionMode.sustain);
                 _robotManager.RobotRunModeChange(1); // 将机器人设置为单周模式
 
                 var HomeAxis = new List<double>();
@@ -1112,7 +1156,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 {
                     if (!_robotManager.IsHomePoint(HomeAxis))
                     {
-                        MessageShow(MessageBoxStyle.Warning, "机器人不在Home点位置，请先回到Home点");
+                        MessageShow(MessageBoxStyle.Warn, "机器人不在Home点位置，请先回到Home点");
                         return;
                     }
                 }
@@ -1182,7 +1226,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 {
                     // 机器人启动失败
                     _robotManager.ProgStop();
-                    MessageShow(MessageBoxStyle.Warning, "机器人启动失败!");
+                    MessageShow(MessageBoxStyle.Warn, "机器人启动失败!");
                     return;
                 }
                 // When the bending machine is already running, nothing is started. The only check
@@ -1192,7 +1236,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
 
                     if (!_bendingMachineService.StartProgram(CurrentE300TProduct.ProgramName))
                     {
-                        MessageShow(MessageBoxStyle.Warning, "折弯机启动失败，请检查软件状态与程序参数!");
+                        MessageShow(MessageBoxStyle.Warn, "折弯机启动失败，请检查软件状态与程序参数!");
                         // OnStop also stops the robot, which was started above, so a failed
                         // bending machine start leaves neither device running.
                         OnStop();
@@ -1203,7 +1247,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 {
                     if (_bendingMachineService.CurrentProgram != CurrentE300TProduct.BendProgramName)
                     {
-                        MessageShow(MessageBoxStyle.Warning, "折弯机启动失败，折弯机当前正在加工其他产品，请检查!");
+                        MessageShow(MessageBoxStyle.Warn, "折弯机启动失败，折弯机当前正在加工其他产品，请检查!");
                         return;
                     }
                 }
@@ -1301,7 +1345,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         // operator is told to set it again.
                         if (CurrentE300TProduct.ProgramName != currentProgramName)
                         {
-                            MessageShow(MessageBoxStyle.Info, "产品已更换，请重新设置取料信息!", null, 0);
+                            MessageShow(MessageBoxStyle.Tip, "产品已更换，请重新设置取料信息!", null, 0);
                         }
                     }
                 });
@@ -1450,7 +1494,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             // 检查订单信息(订单未完成会等待工件加工完成再加工下一个)
             if (CurrentOrder == null)
             {
-                MessageShow(MessageBoxStyle.Warning, "当前没有订单，请先选择一个订单。");
+                MessageShow(MessageBoxStyle.Warn, "当前没有订单，请先选择一个订单。");
                 return false;
             }
 
@@ -1458,7 +1502,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             // 检查板材信息
             if (CurrentPlateSetting == null || CurrentPlateSetting.Count == 0)
             {
-                MessageShow(MessageBoxStyle.Warning, "板材库中没有足够的板材，请先添加板材。");
+                MessageShow(MessageBoxStyle.Warn, "板材库中没有足够的板材，请先添加板材。");
                 return false;
             }
 

@@ -82,12 +82,12 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 SetProperty(ref _coordinateSystem, value);
                 if (_coordinateSystem == "World")
                 {
-                    _robotManager.SystemCoordSwitch("World");
+                    _robotManager.SystemCoordSwitch("世界坐标系");
 
                 }
                 else if (_coordinateSystem == "Tool")
                 {
-                    _robotManager.SystemCoordSwitch("Tool");
+                    _robotManager.SystemCoordSwitch("工具坐标系");
                 }
             }
         }
@@ -446,11 +446,11 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             List<double> safeArea = new List<double> { theApp[0]._xRangeMin, theApp[0]._xRangeMax, theApp[0]._yRangeMin, theApp[0]._yRangeMax, theApp[0]._zRangeMin, theApp[0]._zRangeMax };
             if (_robotManager.IsHomePoint(Axises))
             {
-                MessageShow(Infrastructure.Enums.MessageBoxStyle.PopupInformation, "已回到 Home 点");
+                MessageShow(Infrastructure.Enums.MessageBoxStyle.Tip, "已回到 Home 点");
             }
             else if (!_robotManager.IsSafeArea(safeArea))
             {
-                MessageShow(Infrastructure.Enums.MessageBoxStyle.PopupInformation, "当前机器人不在回 Home 点安全区域");
+                MessageShow(Infrastructure.Enums.MessageBoxStyle.Tip, "当前机器人不在回 Home 点安全区域");
             }
             else
             {
@@ -459,11 +459,11 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 // real outcome if that call waits for the motion to finish.
                 if (_robotManager.IsHomePoint(Axises))
                 {
-                    MessageShow(Infrastructure.Enums.MessageBoxStyle.PopupInformation, "已回到 Home 点");
+                    MessageShow(Infrastructure.Enums.MessageBoxStyle.Tip, "已回到 Home 点");
                 }
                 else
                 {
-                    MessageShow(Infrastructure.Enums.MessageBoxStyle.PopupInformation, "回 Home 点失败");
+                    MessageShow(Infrastructure.Enums.MessageBoxStyle.Tip, "回 Home 点失败");
                 }
             }
             // Runs on every path, including when the robot is already home or outside the safe

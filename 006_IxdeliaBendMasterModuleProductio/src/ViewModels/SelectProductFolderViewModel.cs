@@ -4,7 +4,6 @@ using Ixdelia.BendMaster.Infrastructure.Models;
 using Ixdelia.BendMaster.Infrastructure.ViewModelBase;
 using Ixdelia.BendMaster.UI.Components;
 using Ixdelia.BendMaster.UI.Interfaces;
-using Panuon.UI.Silver;
 using Prism.Commands;
 using Prism.Ioc;
 using Prism.Services.Dialogs;
@@ -135,7 +134,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 Description = "请输入文件夹名称",
                 ParameterKey = "Enter new folder name",
                 ParameterType = typeof(string),
-                RangeText = translationManager.GetCurrentLanguage() == LangageType.Chinese ? "请勿输入已有文件夹名称" : "Avoid existing folder names",
+                RangeText = translationManager.GetCurrentLanguage() == LangageType.zh_CN ? "请勿输入已有文件夹名称" : "Avoid existing folder names",
                 Value = "",
                 CheckValue = (str) =>
                 {
@@ -188,16 +187,16 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                             CurrentSelectedNode.FolderPath = newpath;
                             CurrentSelectedNode.Name = str;
                             SelectedItemChanged(CurrentSelectedNode);
-                            MessageShow(MessageBoxStyle.Info, "Message76");
+                            MessageShow(MessageBoxStyle.Tip, "Message76");
                         }
                         else
                         {
-                            MessageShow(MessageBoxStyle.Danger, "Message77", str);
+                            MessageShow(MessageBoxStyle.Fail, "Message77", str);
                         }
                     }
                     catch (Exception ex)
                     {
-                        MessageShow(MessageBoxStyle.Danger, "Message78");
+                        MessageShow(MessageBoxStyle.Fail, "Message78");
                     }
 
                 }
@@ -215,7 +214,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 Description = "请输入文件夹名称",
                 ParameterKey = "Enter new folder name",
                 ParameterType = typeof(string),
-                RangeText = translationManager.GetCurrentLanguage() == LangageType.Chinese ? "请勿输入已有文件夹名称" : "Avoid existing folder names",
+                RangeText = translationManager.GetCurrentLanguage() == LangageType.zh_CN ? "请勿输入已有文件夹名称" : "Avoid existing folder names",
                 Value = "",
                 CheckValue = (str) =>
                 {
@@ -250,16 +249,16 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                             Directory.CreateDirectory(path);
                             CurrentTree?.Children.Clear();
                             LoadFileSystem(AppDomain.CurrentDomain.BaseDirectory + "Products");
-                            MessageShow(MessageBoxStyle.Info, "Message79");
+                            MessageShow(MessageBoxStyle.Tip, "Message79");
                         }
                         else
                         {
-                            MessageShow(MessageBoxStyle.Danger, "Message77", str);
+                            MessageShow(MessageBoxStyle.Fail, "Message77", str);
                         }
                     }
                     catch (Exception ex)
                     {
-                        MessageShow(MessageBoxStyle.Danger, "Message80");
+                        MessageShow(MessageBoxStyle.Fail, "Message80");
                     }
 
                 }
@@ -276,7 +275,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
         {
             // The root and the empty selection are protected from deletion, the same as in rename.
             if (CurrentSelectedNode.FolderPath == "" || CurrentSelectedNode.FolderPath == AppDomain.CurrentDomain.BaseDirectory + "Products") return;
-            if (MessageShow(MessageBoxStyle.Warning, "Message65", CurrentSelectedNode.Name))
+            if (MessageShow(MessageBoxStyle.Confirm, "Message65", CurrentSelectedNode.Name))
             {
                 // The tree is cleared before deleting so no node stays bound to a folder that is
                 // about to vanish.

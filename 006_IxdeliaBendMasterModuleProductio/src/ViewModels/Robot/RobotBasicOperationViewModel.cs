@@ -11,6 +11,7 @@ using Prism.Services.Dialogs;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
@@ -21,7 +22,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels.Robot
     /// <summary>
     /// 机器人上料基础操作
     /// </summary>
-    public class RobotBasicOperationViewModel : DetailPageViewModelBase, IDialogAware
+    public class RobotBasicOperationViewModel : DetailPageViewModelBase, IDialogAware, IDataErrorInfo
     {
         #region 光纤补偿成员
         // 参考值 
@@ -190,7 +191,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels.Robot
                 IsRunning = value == RobotStatus.Running;
             }
         }
-        private RobotStatus _runState = RobotStatus.Stop;
+        private RobotStatus _runState = RobotStatus.Stopped;
 
         /// <summary>
         /// 测试轴的坐标系
@@ -480,7 +481,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels.Robot
         /// </summary>
         private void OnPointInstructionCommand()
         {
-            bool result = MessageShow(MessageBoxStyle.MsgBoxYesNo, "是否要进行点动示教?");
+            bool result = MessageShow(MessageBoxStyle.Confirm, "是否要进行点动示教?");
 
             if (result)
             {
@@ -646,11 +647,11 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels.Robot
         private void GetRobotState()
         {
             // This runs on the polling task every 150 ms and sets bound properties from off the UI
-            // thread. Only Teach counts as manual; Remote and any other mode show automatic.
+            // thread. Only Manual counts as manual; Remote and any other mode show automatic.
             RobotRunMode robotMode = _robotManager.RobRunMode;
             switch (robotMode)
             {
-                case RobotRunMode.Teach:
+                case RobotRunMode.Manual:
                     IsManualMode = true;  //运行模式 true = 手动, false = 自动
                     break;
                 case RobotRunMode.Remote:
@@ -663,12 +664,12 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels.Robot
             MotionMode motionMode = _robotManager.RobMotionMode;
             switch (motionMode)
             {
-                case MotionMode.StepByStep:
+                case MotionMode.step:
                     // Despite the inline note, true here means continuous and false means
                     // step-by-step, matching the property name.
                     IsContinuousMode = false;  //运行模式 true=单步, false=连续
                     break;
-                case MotionMode.Continuous:
+                case MotionMode.sustain:
                     IsContinuousMode = true;
                     break;
                 default:
@@ -679,10 +680,10 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels.Robot
             ServoState servoState = _robotManager.RobServoState;
             switch (servoState)
             {
-                case ServoState.Servo_On:
+                case ServoState.ServoOn:
                     IsRobotEnable = true;   // 机器人使能状态 true=启动, false=禁用
                     break;
-                case ServoState.Servo_Off:
+                case ServoState.ServoOff:
                     IsRobotEnable = false;
                     break;
                 // An unknown servo state leaves IsRobotEnable unchanged, unlike the mode switches
@@ -763,11 +764,11 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels.Robot
             // As with the run mode, this requests the opposite of the last polled motion mode.
             if (IsContinuousMode)
             {
-                _robotManager.RobotRuningchange(MotionMode.StepByStep);
+                _robotManager.RobotRuningchange(MotionMode.step);
             }
             else
             {
-                _robotManager.RobotRuningchange(MotionMode.Continuous);
+                _robotManager.RobotRuningchange(MotionMode.sustain);
             }
         }
 
@@ -793,7 +794,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels.Robot
             _robotManager.ProgStop();
             // The state is set locally without waiting for the robot to confirm that it has
             // stopped.
-            CurrentRunState = RobotStatus.Stop;
+            CurrentRunState = RobotStatus.Stopped;
         }
 
         private void OnJoint()
