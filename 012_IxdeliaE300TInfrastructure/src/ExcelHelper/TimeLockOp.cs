@@ -46,7 +46,8 @@ namespace Ixdelia.E300T.Infrastructure.ExcelHelper
             FilePath = path;
             // The file is only read here. Later writes overwrite the whole file from this
             // in-memory workbook.
-            book = File.Exists(path) ? new XSSFWorkbook(File.OpenRead(path), false) : new XSSFWorkbook();
+            using var stream = File.Exists(path) ? File.OpenRead(path) : null;
+            book = stream != null ? new XSSFWorkbook(stream, false) : new XSSFWorkbook();
         }
 
         public List<TimeLockEntity> Import()
@@ -80,9 +81,8 @@ namespace Ixdelia.E300T.Infrastructure.ExcelHelper
             else
             {
                 ISheet sheet = book.GetSheetAt(0);
-                // The new rows start two past the last row, which leaves one blank row between the
-                // old rows and the appended ones.
-                int lastRowNum = sheet.LastRowNum + 2;
+                // The new rows start right after the last row.
+                int lastRowNum = sheet.LastRowNum + 1;
                 for (int i = 0; i < list.Count; i++)
                 {
                     IRow row = sheet.CreateRow(lastRowNum + i);

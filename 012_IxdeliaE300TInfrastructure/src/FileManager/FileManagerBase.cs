@@ -58,6 +58,7 @@ public class FileManagerBase<T> : IFileManager<T>
                 {
                     File.Delete(backupFile);
                 }
+                isDeleted = true;
             }
             //删除操作只会发生在一个匹配上面
             break;
@@ -107,7 +108,16 @@ public class FileManagerBase<T> : IFileManager<T>
     {
         T t = default;
         // 将文件转化为对应的类
-        t = _stream.Import(file);
+        try
+        {
+            t = _stream.Import(file);
+        }
+        catch (Exception)
+        {
+            // A damaged file is dropped, so Import restores it from its .bak.
+            File.Delete(file.FullName);
+            return t;
+        }
 
         //将文件拷贝到备份目录
         var backupFileFullname = $"{file.FullName}.bak";
