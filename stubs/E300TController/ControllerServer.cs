@@ -28,6 +28,10 @@ namespace E300TController
         public bool[] Coils { get; } = new bool[65536];
         public int Port { get; private set; }
         public bool HeartBeatRunning { get; set; } = true;
+        /// <summary>
+        /// Switches the controller off (Stop) when the next request arrives, before it is answered.
+        /// </summary>
+        public bool SwitchOffOnNextRequest { get; set; }
 
         /// <summary>
         /// Reads the tag file (AES JSON, as E300T reads it) for the heartbeat register; port 0 takes a free port.
@@ -108,6 +112,12 @@ namespace E300TController
                     if (header == null) break;
                     byte[] pdu = ReadExactly(stream, (header[4] << 8 | header[5]) - 1);
                     if (pdu == null) break;
+                    if (SwitchOffOnNextRequest)
+                    {
+                        SwitchOffOnNextRequest = false;
+                        Stop();
+                        break;
+                    }
                     byte[] answer = Answer(pdu);
                     byte[] frame = new byte[7 + answer.Length];
                     Array.Copy(header, frame, 4);

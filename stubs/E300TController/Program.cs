@@ -1,6 +1,7 @@
 // Stand-in for the E300T controller (a device): runs the Modbus TCP server until Enter is pressed.
 using System;
 using System.IO;
+using System.Threading;
 using Ixdelia.E300T.Safe;
 using Newtonsoft.Json.Linq;
 
@@ -20,7 +21,8 @@ namespace E300TController
             using var server = new ControllerServer(Path.Combine(folder, "Tag.con"), port);
             server.Start();
             Console.WriteLine($"E300T controller stand-in on 127.0.0.1:{server.Port}; Enter stops it.");
-            Console.ReadLine();
+            // Without a console (input at its end) it runs until the process is ended.
+            if (Console.ReadLine() == null) Thread.Sleep(Timeout.Infinite);
         }
     }
 }
