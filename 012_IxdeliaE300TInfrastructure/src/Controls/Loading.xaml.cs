@@ -41,11 +41,11 @@ public partial class Loading : UserControl
             var stb5 = FindResource("stb5") as Storyboard;
 
             // 启动动画
-            stb1?.Begin();
-            stb2?.Begin();
-            stb3?.Begin();
-            stb4?.Begin();
-            stb5?.Begin();
+            stb1?.Begin(this);
+            stb2?.Begin(this);
+            stb3?.Begin(this);
+            stb4?.Begin(this);
+            stb5?.Begin(this);
         }
         catch (Exception ex)
         {

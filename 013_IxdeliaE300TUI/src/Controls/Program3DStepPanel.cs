@@ -15,7 +15,7 @@ namespace Ixdelia.E300T.UI.Controls
     {
         public static readonly DependencyProperty SelectedStepProperty =
             DependencyProperty.Register(nameof(SelectedStep), typeof(int), typeof(Program3DStepPanel),
-                new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault | FrameworkPropertyMetadataOptions.AffectsRender));
 
         /// <summary>
         /// The selection step is 1-based, and it is also what decides which page of ten is shown.

@@ -14,7 +14,7 @@ namespace Ixdelia.E300T.UI.Controls
     {
         public static readonly DependencyProperty SelectedStepProperty =
             DependencyProperty.Register(nameof(SelectedStep), typeof(int), typeof(ProgramDataStepPanel),
-                new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+                new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault | FrameworkPropertyMetadataOptions.AffectsRender));
         /// <summary>
         /// 选中的步骤
         /// </summary>

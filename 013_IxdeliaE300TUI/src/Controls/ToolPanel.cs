@@ -483,7 +483,7 @@ namespace Ixdelia.E300T.UI.Controls
                         }
                         // The snap is also refused if the snapped start falls outside 0 to
                         // MachineWidth.
-                        if ((SelectedToolInList.Location - distanceChange) < 0 || (SelectedToolInList.Location - distanceChange) > MachineWidth)
+                        if (moveTool != null && ((SelectedToolInList.Location - distanceChange) < 0 || (SelectedToolInList.Location - distanceChange) > MachineWidth))
                         {
                             pairTool = null;
                             moveTool.AdsorptionState = false;
