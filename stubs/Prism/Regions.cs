@@ -63,12 +63,12 @@ namespace Prism.Regions
         {
             hosts[regionName] = host;
             if (pending.Remove(regionName, out var types))
-                foreach (var type in types) Activate(regionName, CreateView(type.Name, type));
+                foreach (var type in types) Activate(regionName, CreateView(type.Name, type), true);
         }
 
         public IRegionManager RegisterViewWithRegion(string regionName, Type viewType)
         {
-            if (hosts.ContainsKey(regionName)) Activate(regionName, CreateView(viewType.Name, viewType));
+            if (hosts.ContainsKey(regionName)) Activate(regionName, CreateView(viewType.Name, viewType), true);
             else (pending.TryGetValue(regionName, out var list) ? list : pending[regionName] = new()).Add(viewType);
             return this;
         }
@@ -99,11 +99,13 @@ namespace Prism.Regions
             return view;
         }
 
-        void Activate(string regionName, object view)
+        /// <summary>Adds the view to the region and shows it; a view registered with the region shows only when the region is empty, as in Prism.</summary>
+        void Activate(string regionName, object view, bool onlyIfEmpty = false)
         {
             var list = views.TryGetValue(regionName, out var l) ? l : views[regionName] = new();
             if (!list.Contains(view)) list.Add(view);
-            ((ContentControl)hosts[regionName]).Content = view;
+            var host = (ContentControl)hosts[regionName];
+            if (!onlyIfEmpty || host.Content == null) host.Content = view;
         }
     }
 }
