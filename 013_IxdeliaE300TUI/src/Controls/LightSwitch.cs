@@ -10,6 +10,11 @@ namespace Ixdelia.E300T.UI.Controls
     /// </summary>
     public class LightSwitch : Button
     {
+        static LightSwitch()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(LightSwitch), new FrameworkPropertyMetadata(typeof(LightSwitch)));
+        }
+
         public static readonly DependencyProperty ClickCommandProperty =
           DependencyProperty.Register("ClickCommand", typeof(ICommand), typeof(LightSwitch), new PropertyMetadata(null));
         public static readonly DependencyProperty IsOpenedProperty =

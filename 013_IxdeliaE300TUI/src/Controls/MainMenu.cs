@@ -9,6 +9,11 @@ namespace Ixdelia.E300T.UI.Controls;
 /// </summary>
 public class MainMenu : Control
 {
+    static MainMenu()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(MainMenu), new FrameworkPropertyMetadata(typeof(MainMenu)));
+    }
+
     public static readonly DependencyProperty ClickCommandProperty =
         DependencyProperty.Register("ClickCommand", typeof(ICommand), typeof(MainMenu), new PropertyMetadata(null));
     public static readonly DependencyProperty SelectedProperty =

@@ -63,6 +63,11 @@ public class MenuTabControl : TabControl
 
 public class MenuTabItem : TabItem
 {
+    static MenuTabItem()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(MenuTabItem), new FrameworkPropertyMetadata(typeof(MenuTabItem)));
+    }
+
     public bool IsFirstItem
     {
         get { return (bool)GetValue(IsFirstProperty); }

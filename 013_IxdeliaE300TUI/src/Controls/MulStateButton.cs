@@ -7,6 +7,11 @@ namespace Ixdelia.E300T.UI.Controls;
 
 public class MulStateButton : ContentControl
 {
+    static MulStateButton()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(MulStateButton), new FrameworkPropertyMetadata(typeof(MulStateButton)));
+    }
+
     #region DependencyProperty
 
     public static readonly DependencyProperty NegitaveIconProperty =

@@ -9,6 +9,11 @@ namespace Ixdelia.E300T.UI.Controls;
 /// </summary>
 public class NetworkStatus : Control
 {
+    static NetworkStatus()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(NetworkStatus), new FrameworkPropertyMetadata(typeof(NetworkStatus)));
+    }
+
     /// <summary>
     /// Until a status is bound, the control shows CableDisconnected.
     /// </summary>

@@ -8,6 +8,11 @@ namespace Ixdelia.E300T.UI.Controls;
 
 public class OilPump : Control
 {
+    static OilPump()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(OilPump), new FrameworkPropertyMetadata(typeof(OilPump)));
+    }
+
     public Path pathSegment1;
     public Path pathSegment2;
 

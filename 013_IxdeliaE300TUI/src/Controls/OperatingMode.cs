@@ -6,6 +6,11 @@ namespace Ixdelia.E300T.UI.Controls
 {
     public class OperatingMode : Button
     {
+        static OperatingMode()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(OperatingMode), new FrameworkPropertyMetadata(typeof(OperatingMode)));
+        }
+
         public static readonly DependencyProperty ClickCommandProperty =
          DependencyProperty.Register("ClickCommand", typeof(ICommand), typeof(OperatingMode), new PropertyMetadata(null));
 

@@ -6,6 +6,11 @@ namespace Ixdelia.E300T.UI.Controls;
 
 public class ParamBackup : Button
 {
+    static ParamBackup()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(ParamBackup), new FrameworkPropertyMetadata(typeof(ParamBackup)));
+    }
+
     #region DependencyProperty
     public static readonly DependencyProperty BackupCommandProperty =
         DependencyProperty.Register("BackupCommand", typeof(ICommand), typeof(ParamBackup), new PropertyMetadata());

@@ -6,6 +6,11 @@ namespace Ixdelia.E300T.UI.Controls;
 
 public class PngButton : Button
 {
+    static PngButton()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(PngButton), new FrameworkPropertyMetadata(typeof(PngButton)));
+    }
+
     /// <summary>
     /// The base is not called, so Button's own press handling does not run. This flag only records
     /// that the press started on this button.

@@ -9,6 +9,11 @@ namespace Ixdelia.E300T.UI.Controls;
 /// </summary>
 public class ProductCard : Control
 {
+    static ProductCard()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(ProductCard), new FrameworkPropertyMetadata(typeof(ProductCard)));
+    }
+
     public static readonly DependencyProperty IconVisibityProperty =
       DependencyProperty.Register(nameof(IconVisibity), typeof(Visibility), typeof(ProductCard), new PropertyMetadata(Visibility.Visible));
     public static readonly DependencyProperty ImageVisibityProperty =

@@ -5,6 +5,11 @@ namespace Ixdelia.E300T.UI.Controls;
 
 public class Program3DStep : Control
 {
+    static Program3DStep()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(Program3DStep), new FrameworkPropertyMetadata(typeof(Program3DStep)));
+    }
+
     /// <summary>
     /// The step number is a string, so padded values like the default "00" keep their leading zero.
     /// </summary>

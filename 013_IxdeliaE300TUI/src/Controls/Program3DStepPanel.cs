@@ -13,6 +13,11 @@ namespace Ixdelia.E300T.UI.Controls
     /// </summary>
     public class Program3DStepPanel : ContentControl
     {
+        static Program3DStepPanel()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Program3DStepPanel), new FrameworkPropertyMetadata(typeof(Program3DStepPanel)));
+        }
+
         public static readonly DependencyProperty SelectedStepProperty =
             DependencyProperty.Register(nameof(SelectedStep), typeof(int), typeof(Program3DStepPanel),
                 new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault | FrameworkPropertyMetadataOptions.AffectsRender));

@@ -10,6 +10,11 @@ namespace Ixdelia.E300T.UI.Controls
     /// </summary>
     public class ProgramDataStep : Control
     {
+        static ProgramDataStep()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ProgramDataStep), new FrameworkPropertyMetadata(typeof(ProgramDataStep)));
+        }
+
         /// <summary>
         /// Used only by "..." page tiles. It is the 1-based page that the tile jumps to.
         /// </summary>

@@ -12,6 +12,11 @@ namespace Ixdelia.E300T.UI.Controls
     /// </summary>
     public class ProgramDataStepPanel : ContentControl
     {
+        static ProgramDataStepPanel()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ProgramDataStepPanel), new FrameworkPropertyMetadata(typeof(ProgramDataStepPanel)));
+        }
+
         public static readonly DependencyProperty SelectedStepProperty =
             DependencyProperty.Register(nameof(SelectedStep), typeof(int), typeof(ProgramDataStepPanel),
                 new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault | FrameworkPropertyMetadataOptions.AffectsRender));

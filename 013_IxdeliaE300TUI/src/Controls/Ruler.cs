@@ -11,6 +11,11 @@ namespace Ixdelia.E300T.UI.Controls
     /// </summary>
     public class Ruler : Control
     {
+        static Ruler()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Ruler), new FrameworkPropertyMetadata(typeof(Ruler)));
+        }
+
         private Canvas canv;
 
         public static readonly DependencyProperty LengthProperty =

@@ -9,6 +9,11 @@ namespace Ixdelia.E300T.UI.Controls
     /// </summary>
     public class RunSwitch : ContentControl
     {
+        static RunSwitch()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(RunSwitch), new FrameworkPropertyMetadata(typeof(RunSwitch)));
+        }
+
         public RunSwitch()
         {
             // Registered with handledEventsToo, so the command still runs when the content has

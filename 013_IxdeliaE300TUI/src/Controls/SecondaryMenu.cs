@@ -9,6 +9,11 @@ namespace Ixdelia.E300T.UI.Controls
     /// </summary>
     public class SecondaryMenu : Control
     {
+        static SecondaryMenu()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(SecondaryMenu), new FrameworkPropertyMetadata(typeof(SecondaryMenu)));
+        }
+
         /// <summary>
         /// Each instance gets its own collection, so buttons added to one menu never appear in
         /// another.

@@ -7,6 +7,11 @@ namespace Ixdelia.E300T.UI.Controls
 {
     public class SingleStepPanel : ContentControl
     {
+        static SingleStepPanel()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(SingleStepPanel), new FrameworkPropertyMetadata(typeof(SingleStepPanel)));
+        }
+
         /// <summary>
         /// Defaults to true, so a new panel shows the simplified view until this is cleared.
         /// </summary>

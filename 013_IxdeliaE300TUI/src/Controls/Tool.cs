@@ -9,6 +9,11 @@ namespace Ixdelia.E300T.UI.Controls
 {
     public class Tool : Control
     {
+        static Tool()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Tool), new FrameworkPropertyMetadata(typeof(Tool)));
+        }
+
         public static readonly DependencyProperty IsSelectedProperty =
             DependencyProperty.Register(nameof(IsSelected), typeof(bool), typeof(Tool), new PropertyMetadata(false));
 

@@ -13,6 +13,11 @@ namespace Ixdelia.E300T.UI.Controls
 {
     public class ToolPanel : Control
     {
+        static ToolPanel()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ToolPanel), new FrameworkPropertyMetadata(typeof(ToolPanel)));
+        }
+
         private Grid canvGrid;
         double scale_x;
         double scale_y;
