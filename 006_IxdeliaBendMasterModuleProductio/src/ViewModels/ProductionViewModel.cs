@@ -879,12 +879,12 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         // handled again 300 ms later.
                         if (ret?.Count == 3 && ret[0] != "" && ret[1] != "" && ret[2] != "")
                         {
-                            int restPlateCount = Convert.ToInt32(ret[0]);
+                            int restPlateCount = _robotManager.ExtractIntFromString(ret[0]);
                             // The robot reports the zone as 1 to 4, and this converts it to the
                             // 0-based index of CurrentPlateSetting. Any other value matches no
                             // case, but the counts are still saved and the zones are still
                             // scanned.
-                            int areaIndex = Convert.ToInt32(ret[2]) - 1;
+                            int areaIndex = _robotManager.ExtractIntFromString(ret[2]) - 1;
                             switch (areaIndex)
                             {
                                 case 0: // A区
