@@ -424,7 +424,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModels
         private Parameter parameter;
         private void KeyEnter()
         {
-            CheckCorrect = parameter.CheckValue(_pnEditValue);
+            CheckCorrect = parameter.CheckValue == null || parameter.CheckValue(_pnEditValue);
             if (!CheckCorrect)
             {
                 // An out-of-range string is not applied and the dialog stays open.
