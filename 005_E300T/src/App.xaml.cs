@@ -8,6 +8,8 @@ using Ixdelia.E300T.Infrastructure.FileManager;
 using Ixdelia.E300T.Infrastructure.Interfaces;
 using Ixdelia.E300T.Infrastructure.Models;
 using Ixdelia.E300T.Infrastructure.StaticMethods;
+using Ixdelia.E300T.Infrastructure.ViewModels;
+using Ixdelia.E300T.Infrastructure.Views;
 using Ixdelia.E300T.License;
 using Ixdelia.E300T.UI.Components;
 using Ixdelia.E300T.UI.Interfaces;
@@ -155,6 +157,23 @@ namespace E300T
         {
             return Container.Resolve<Shell>();
         }
+        /// <summary>
+        /// Settings and stores first: the controller link and the materials read them.
+        /// </summary>
+        protected override void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            RegisterManager(containerRegistry);
+            RegisterFileManager(containerRegistry);
+            IParameterReadWrite readWrite = InitReadWrite();
+            containerRegistry.RegisterInstance(readWrite);
+            readWrite.StartMonitorHeart();
+            InitMaterial(Container.Resolve<ParameterManager>(), Container.Resolve<IFileManager<Material>>());
+            containerRegistry.RegisterDialogWindow<DialogWindow>();
+            containerRegistry.RegisterDialog<KeyBoard, KeyBoardViewModel>("KeyBoard");
+            containerRegistry.RegisterDialog<SelfMessageBox, SelfMessageBoxViewModel>("SelfMessageBox");
+            containerRegistry.RegisterDialog<MessagePopup, MessagePopupViewModel>("MessagePopup");
+            containerRegistry.RegisterDialog<FileRepeatAware, FileRepeatAwareViewModel>("FileRepeatAware");
+        }
         private void RegisterManager(IContainerRegistry registry)
         {
             IThemeManager manager = new ThemeManager();
@@ -222,12 +241,12 @@ namespace E300T
             if (Applist.Count == 0)
             {
                 TheApp newApp = new TheApp();
-                newApp.CurrentLanguage = LangageType.CN;
-                newApp.CurrentThemeColor = ThemeType.Blue;
+                newApp.CurrentLanguage = LangageType.zh_CN;
+                newApp.CurrentThemeColor = ThemeType.DarkBlue;
                 newApp.CurrentProductName = "Product01";
                 newApp.CurrentStepIndex = 0;
-                newApp.CurrentLengthUnit = LengthUnit.M;
-                newApp.CurrentPressureUnit = PressureUnit.KN;
+                newApp.CurrentLengthUnit = LengthUnit.mm;
+                newApp.CurrentPressureUnit = PressureUnit.kN;
                 newApp.IsDebug = true;
                 newApp.ProgramPath = "Products";
                 theAppManager.Save(newApp);
@@ -252,9 +271,9 @@ namespace E300T
             {
                 // Each material gets cloned parameters so changing one material's values does not
                 // change the shared template in the parameter manager.
-                var strength = (Parameter)parameterManager.GetByKey(ParameterCommand.material_fs).Clone();
-                var moudle = (Parameter)parameterManager.GetByKey(ParameterCommand.material_E).Clone();
-                var strainHarding = (Parameter)parameterManager.GetByKey(ParameterCommand.material_n).Clone();
+                var strength = (Parameter)parameterManager.GetByKey(ParameterCommand.MatStrth).Clone();
+                var moudle = (Parameter)parameterManager.GetByKey(ParameterCommand.EModule).Clone();
+                var strainHarding = (Parameter)parameterManager.GetByKey(ParameterCommand.StrainHardening).Clone();
                 strength.Value = 400;
                 moudle.Value = 210000;
                 strainHarding.Value = 0.23;
@@ -269,22 +288,20 @@ namespace E300T
             Material aluminium = new Material()
             {
                 Name = "Aluminium",
-                Strength = (Parameter)parameterManager.GetByKey(ParameterCommand.material_fs).Clone(),
-                EMoudle = (Parameter)parameterManager.GetByKey(ParameterCommand.material_E).Clone(),
-                StrainHardening = (Parameter)parameterManager.GetByKey(ParameterCommand.material_n).Clone()
+                Strength = (Parameter)parameterManager.GetByKey(ParameterCommand.MatStrth).Clone(),
+                EMoudle = (Parameter)parameterManager.GetByKey(ParameterCommand.EModule).Clone(),
+                StrainHardening = (Parameter)parameterManager.GetByKey(ParameterCommand.StrainHardening).Clone()
             };
-            // This save runs before the values below are set, so the stored values for aluminium
-            // depend on whether Save keeps the object reference.
-            materialManager.Save(aluminium);
             aluminium.Strength.Value = 250;
             aluminium.EMoudle.Value = 210000;
             aluminium.StrainHardening.Value = 0.26;
+            materialManager.Save(aluminium);
             Material StainlessSteel = new Material()
             {
                 Name = "Stainless Steel",
-                Strength = (Parameter)parameterManager.GetByKey(ParameterCommand.material_fs).Clone(),
-                EMoudle = (Parameter)parameterManager.GetByKey(ParameterCommand.material_E).Clone(),
-                StrainHardening = (Parameter)parameterManager.GetByKey(ParameterCommand.material_n).Clone()
+                Strength = (Parameter)parameterManager.GetByKey(ParameterCommand.MatStrth).Clone(),
+                EMoudle = (Parameter)parameterManager.GetByKey(ParameterCommand.EModule).Clone(),
+                StrainHardening = (Parameter)parameterManager.GetByKey(ParameterCommand.StrainHardening).Clone()
 
             };
             StainlessSteel.Strength.Value = 750;
@@ -294,9 +311,9 @@ namespace E300T
             Material steel = new Material()
             {
                 Name = "Steel",
-                Strength = (Parameter)parameterManager.GetByKey(ParameterCommand.material_fs).Clone(),
-                EMoudle = (Parameter)parameterManager.GetByKey(ParameterCommand.material_E).Clone(),
-                StrainHardening = (Parameter)parameterManager.GetByKey(ParameterCommand.material_n).Clone()
+                Strength = (Parameter)parameterManager.GetByKey(ParameterCommand.MatStrth).Clone(),
+                EMoudle = (Parameter)parameterManager.GetByKey(ParameterCommand.EModule).Clone(),
+                StrainHardening = (Parameter)parameterManager.GetByKey(ParameterCommand.StrainHardening).Clone()
             };
             steel.Strength.Value = 470;
             steel.EMoudle.Value = 210000;
@@ -305,9 +322,9 @@ namespace E300T
             Material zinc = new Material()
             {
                 Name = "Zinc",
-                Strength = (Parameter)parameterManager.GetByKey(ParameterCommand.material_fs).Clone(),
-                EMoudle = (Parameter)parameterManager.GetByKey(ParameterCommand.material_E).Clone(),
-                StrainHardening = (Parameter)parameterManager.GetByKey(ParameterCommand.material_n).Clone()
+                Strength = (Parameter)parameterManager.GetByKey(ParameterCommand.MatStrth).Clone(),
+                EMoudle = (Parameter)parameterManager.GetByKey(ParameterCommand.EModule).Clone(),
+                StrainHardening = (Parameter)parameterManager.GetByKey(ParameterCommand.StrainHardening).Clone()
             };
             zinc.Strength.Value = 200;
             zinc.EMoudle.Value = 94000;

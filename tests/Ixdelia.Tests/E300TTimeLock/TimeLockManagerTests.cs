@@ -23,10 +23,10 @@ namespace Ixdelia.Tests.E300TTimeLock
 
     public class TimeLockManagerTests
     {
-        static string NewFolder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
+        internal static string NewFolder() => Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
 
         /// <summary>The time-lock store as App.RegisterFileManager makes it and App.InitTimeLock fills it.</summary>
-        static IFileManager<TimeLockManager> StoreWithDefault(string folder)
+        internal static IFileManager<TimeLockManager> StoreWithDefault(string folder)
         {
             IFileManager<TimeLockManager> store = FileManagerBase<TimeLockManager>.CreateMemoryFileManager(folder);
             store.Suffix = "tl";
@@ -139,13 +139,23 @@ namespace Ixdelia.Tests.E300TTimeLock
             Assert.True(manager.SelectPassword(PasswordInfo.OneDayPassword.Password).Item1);
             Assert.Equal("3", manager.CurrentPassword.ValidDays);
         }
+    }
 
+    [CollectionDefinition(Name, DisableParallelization = true)]
+    public class TimeLockExportCollection
+    {
+        public const string Name = "E300T time-lock export (sets ContainerLocator)";
+    }
+
+    [Collection(TimeLockExportCollection.Name)]
+    public class TimeLockExportTests
+    {
         [WindowsFact]
         public void ExportWritesTheSheetThatTimeLockOpReadsBack()
         {
-            var folder = NewFolder();
+            var folder = TimeLockManagerTests.NewFolder();
             var container = new UnityContainerExtension();
-            var store = StoreWithDefault(folder);
+            var store = TimeLockManagerTests.StoreWithDefault(folder);
             store.Import()[0].UpdatePassword("0", "111111");
             container.RegisterInstance(store);
             ContainerLocator.SetContainerExtension(container);
