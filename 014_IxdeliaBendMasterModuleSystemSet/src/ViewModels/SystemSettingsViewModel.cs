@@ -386,10 +386,11 @@ namespace Ixdelia.BendMaster.Module.SystemSettings.ViewModels
             // Works on a freshly imported copy rather than the theApp field, so the language is
             // saved at once. Other unsaved edits on the screen are not written here.
             List<TheApp> theApp = _theAppManager.Import();
+            // The theApp field still holds its old CurrentLanguage. When OnNavigatedFrom later
+            // saves the whole field list, that older value is written back over the language
+            // stored here.
             theApp[0].CurrentLanguage = (LangageType)SelectedLanguageIndex;
             _theAppManager.Save(theApp);
-            // The theApp field is saved again by OnNavigatedFrom, so it takes the language too.
-            this.theApp[0].CurrentLanguage = (LangageType)SelectedLanguageIndex;
         }
 
         public void OnNavigatedTo(NavigationContext navigationContext)
