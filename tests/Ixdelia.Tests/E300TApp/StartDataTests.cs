@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using Ixdelia.E300T.Infrastructure.Attributes;
 using Ixdelia.E300T.Infrastructure.Enums;
 using Ixdelia.E300T.Infrastructure.Extensions;
@@ -73,12 +72,7 @@ namespace Ixdelia.Tests.E300TApp
             zinc.StrainHardening.Value = 0.2;
             materials.Save(zinc);
 
-            var deadline = DateTime.Now.AddSeconds(10);
-            while (!File.Exists(Path.Combine(folder, "Zinc.mate.bak")))
-            {
-                Assert.True(DateTime.Now < deadline, "material not stored");
-                Thread.Sleep(50);
-            }
+            Ixdelia.Tests.E300TTimeLock.TimeLockManagerTests.WaitForBackup(Path.Combine(folder, "Zinc.mate"));
             var stored = FileManagerBase<Material>.CreateJsonAesManager(folder);
             stored.Suffix = "mate";
             var read = stored.Import().Single();

@@ -34,15 +34,20 @@ namespace Ixdelia.Tests.E300TTimeLock
             return store;
         }
 
-        /// <summary>Waits for the background save of the store: its backup copy is written after the file.</summary>
-        static IFileManager<TimeLockManager> StoredFiles(string folder)
+        /// <summary>Waits for the background save of a memory store: the backup copy is written after the file.</summary>
+        internal static void WaitForBackup(string file)
         {
             var deadline = DateTime.Now.AddSeconds(10);
-            while (!File.Exists(Path.Combine(folder, "TimeLock.tl.bak")))
+            while (!File.Exists(file + ".bak"))
             {
-                Assert.True(DateTime.Now < deadline, "time lock not stored");
+                Assert.True(DateTime.Now < deadline, file + " not stored");
                 Thread.Sleep(50);
             }
+        }
+
+        static IFileManager<TimeLockManager> StoredFiles(string folder)
+        {
+            WaitForBackup(Path.Combine(folder, "TimeLock.tl"));
             var files = FileManagerBase<TimeLockManager>.CreateJsonAesManager(folder);
             files.Suffix = "tl";
             return files;
