@@ -68,6 +68,7 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModels
                 // Keeps the template with "{0}" because Message is overwritten each second; 5
                 // gives "5", "4" ... "1".
                 var message = NotificationContent.Message;
+                var uiContext = System.Threading.SynchronizationContext.Current ?? new System.Threading.SynchronizationContext();
                 Task.Run(() =>
                 {
                     for (int i = NotificationContent.TimeLimit; i>0; i--)
@@ -88,10 +89,7 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModels
                     System.Threading.Thread.Sleep(1000);
                     // RequestClose must be raised on the UI thread; the countdown runs on a pool
                     // thread.
-                    Application.Current.Dispatcher.Invoke(()=> 
-                    {
-                        RequestClose?.Invoke(new DialogResult(ButtonResult.OK));
-                    });
+                    uiContext.Send(_ => RequestClose?.Invoke(new DialogResult(ButtonResult.OK)), null);
                 });
             }
         }
