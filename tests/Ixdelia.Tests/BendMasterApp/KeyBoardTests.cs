@@ -12,6 +12,7 @@ using Prism.Ioc;
 using Prism.Services.Dialogs;
 using Prism.Unity;
 using Xunit;
+using ParameterCommand = Ixdelia.E300T.Infrastructure.Enums.ParameterCommand;
 
 namespace Ixdelia.Tests.BendMasterApp
 {
