@@ -21,10 +21,6 @@ namespace Prism.Common
 
         public bool ContainsKey(string key) => entries.ContainsKey(key);
 
-        public int Count => entries.Count;
-
-        public IEnumerable<string> Keys => entries.Keys;
-
         /// <summary>The value under the key, or the type's default when the key is absent.</summary>
         public T GetValue<T>(string key) => TryGetValue(key, out T value) ? value : default;
 

@@ -21,8 +21,6 @@ namespace Prism.Ioc
         IContainerRegistry Register(Type from, Type to);
 
         IContainerRegistry Register(Type from, Type to, string name);
-
-        bool IsRegistered(Type type);
     }
 
     public interface IContainerExtension : IContainerProvider, IContainerRegistry
@@ -39,8 +37,6 @@ namespace Prism.Ioc
     public static class ContainerProviderExtensions
     {
         public static T Resolve<T>(this IContainerProvider provider) => (T)provider.Resolve(typeof(T));
-
-        public static T Resolve<T>(this IContainerProvider provider, string name) => (T)provider.Resolve(typeof(T), name);
     }
 
     public static class ContainerRegistryExtensions
@@ -53,11 +49,6 @@ namespace Prism.Ioc
 
         public static IContainerRegistry RegisterSingleton<T>(this IContainerRegistry registry)
             => registry.RegisterSingleton(typeof(T), typeof(T));
-
-        public static IContainerRegistry Register<TFrom, TTo>(this IContainerRegistry registry) where TTo : TFrom
-            => registry.Register(typeof(TFrom), typeof(TTo));
-
-        public static bool IsRegistered<T>(this IContainerRegistry registry) => registry.IsRegistered(typeof(T));
     }
 }
 
@@ -90,7 +81,5 @@ namespace Prism.Unity
         public IContainerRegistry Register(Type from, Type to) { Instance.RegisterType(from, to); return this; }
 
         public IContainerRegistry Register(Type from, Type to, string name) { Instance.RegisterType(from, to, name); return this; }
-
-        public bool IsRegistered(Type type) => Instance.IsRegistered(type);
     }
 }
