@@ -142,8 +142,6 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
                 var atr = p.GetCustomAttribute<InitMachineEnumAtttrbute>();
                 if (atr != null)
                 {
-                    // ParameterManager is never set in this class; it must be assigned before a
-                    // language change reaches this method.
                     var par = ParameterManager.GetByKey(atr.Command);
                     if (par != null)
                     {
