@@ -1,5 +1,5 @@
 // Stand-in for Panuon.WPF.UI's Pagination (not served here): a previous/next pager over pages 1..MaxPage
-// that raises CurrentPageChanged with the old and new page.
+// that raises CurrentPageChanged with the new page.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -15,13 +15,10 @@ namespace Panuon.WPF
 
     public class SelectedValueChangedRoutedEventArgs<T> : RoutedEventArgs
     {
-        public SelectedValueChangedRoutedEventArgs(RoutedEvent routedEvent, T oldValue, T newValue) : base(routedEvent)
+        public SelectedValueChangedRoutedEventArgs(RoutedEvent routedEvent, T newValue) : base(routedEvent)
         {
-            OldValue = oldValue;
             NewValue = newValue;
         }
-
-        public T OldValue { get; }
 
         public T NewValue { get; }
 
@@ -76,6 +73,6 @@ namespace Panuon.WPF.UI
             => Math.Max(1, Math.Min((int)value, Math.Max(1, ((Pagination)d).MaxPage)));
 
         static void OnCurrentPageChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
-            => ((Pagination)d).RaiseEvent(new SelectedValueChangedRoutedEventArgs<int>(CurrentPageChangedEvent, (int)e.OldValue, (int)e.NewValue));
+            => ((Pagination)d).RaiseEvent(new SelectedValueChangedRoutedEventArgs<int>(CurrentPageChangedEvent, (int)e.NewValue));
     }
 }

@@ -101,10 +101,6 @@ namespace Microsoft.Xaml.Behaviors
     {
         Delegate handler;
 
-        public EventTrigger() { }
-
-        public EventTrigger(string eventName) => EventName = eventName;
-
         public string EventName { get; set; } = "Loaded";
 
         protected override void OnAttached()
