@@ -145,7 +145,6 @@ namespace ScottPlot.SnapLogic
 {
     public interface ISnap1D
     {
-        double Snap(double value);
     }
 
     public interface ISnap2D
@@ -154,20 +153,15 @@ namespace ScottPlot.SnapLogic
 
     public class NoSnap1D : ISnap1D
     {
-        public double Snap(double value) => value;
     }
 
     public class Custom1D : ISnap1D
     {
-        private readonly Func<double, double> func;
-        public Custom1D(Func<double, double> snapFunction) => func = snapFunction;
-        public double Snap(double value) => func(value);
+        public Custom1D(Func<double, double> snapFunction) { }
     }
 
     public class Independent2D : ISnap2D
     {
-        public ISnap1D X { get; }
-        public ISnap1D Y { get; }
-        public Independent2D(ISnap1D x, ISnap1D y) { X = x; Y = y; }
+        public Independent2D(ISnap1D x, ISnap1D y) { }
     }
 }
