@@ -8,8 +8,6 @@ namespace Prism.Commands
     {
         public event EventHandler CanExecuteChanged;
 
-        public void RaiseCanExecuteChanged() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
-
         bool ICommand.CanExecute(object parameter) => CanExecute(parameter);
 
         void ICommand.Execute(object parameter) => Execute(parameter);
@@ -32,11 +30,9 @@ namespace Prism.Commands
 
         public void Execute() => executeMethod();
 
-        public bool CanExecute() => canExecuteMethod();
-
         protected override void Execute(object parameter) => Execute();
 
-        protected override bool CanExecute(object parameter) => CanExecute();
+        protected override bool CanExecute(object parameter) => canExecuteMethod();
     }
 
     public class DelegateCommand<T> : DelegateCommandBase
@@ -52,10 +48,8 @@ namespace Prism.Commands
 
         public void Execute(T parameter) => executeMethod(parameter);
 
-        public bool CanExecute(T parameter) => canExecuteMethod(parameter);
-
         protected override void Execute(object parameter) => Execute(parameter == null ? default : (T)parameter);
 
-        protected override bool CanExecute(object parameter) => CanExecute(parameter == null ? default : (T)parameter);
+        protected override bool CanExecute(object parameter) => canExecuteMethod(parameter == null ? default : (T)parameter);
     }
 }

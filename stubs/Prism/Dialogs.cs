@@ -66,12 +66,10 @@ namespace Prism.Services.Dialogs
 {
     using Prism.Common;
 
-    public enum ButtonResult { None = 0, OK = 1, Cancel = 2, Abort = 3, Retry = 4, Ignore = 5, Yes = 6, No = 7 }
+    public enum ButtonResult { OK = 1, Cancel = 2, Yes = 6, No = 7 }
 
     public interface IDialogParameters
     {
-        void Add(string key, object value);
-
         bool ContainsKey(string key);
 
         T GetValue<T>(string key);
@@ -116,10 +114,6 @@ namespace Prism.Services.Dialogs
 
     public interface IDialogWindow
     {
-        object Content { get; set; }
-
-        object DataContext { get; set; }
-
         IDialogResult Result { get; set; }
     }
 
@@ -159,14 +153,10 @@ namespace Prism.Dialogs
 {
     using Prism.Common;
 
-    public enum ButtonResult { None = 0, OK = 1, Cancel = 2, Abort = 3, Retry = 4, Ignore = 5, Yes = 6, No = 7 }
+    public enum ButtonResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
 
     public interface IDialogParameters
     {
-        void Add(string key, object value);
-
-        bool ContainsKey(string key);
-
         T GetValue<T>(string key);
     }
 
@@ -219,10 +209,6 @@ namespace Prism.Dialogs
 
     public interface IDialogWindow
     {
-        object Content { get; set; }
-
-        object DataContext { get; set; }
-
         IDialogResult Result { get; set; }
     }
 

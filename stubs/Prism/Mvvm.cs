@@ -20,9 +20,7 @@ namespace Prism.Mvvm
         }
 
         protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
-            => OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
-
-        protected virtual void OnPropertyChanged(PropertyChangedEventArgs args) => PropertyChanged?.Invoke(this, args);
+            => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
     }
 
     /// <summary>Finds a view's view model: X.Views.NameView → X.ViewModels.NameViewModel (or a registered pair).</summary>
