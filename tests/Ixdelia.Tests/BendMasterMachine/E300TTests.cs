@@ -69,6 +69,28 @@ namespace Ixdelia.Tests.BendMasterMachine
         }
 
         [Fact]
+        public async Task BendIndexAndTargetsChangeWhatTheControllerHolds()
+        {
+            await Connect();
+            Assert.False(_machine.ModifyXTarget(99));
+            _machine.LoadProgram("P100");
+            lock (_changes) _changes.Clear();
+            Assert.True(_machine.SetBendIndex(2));
+            Assert.Equal(2, _machine.CurrentStepIndex);
+            lock (_changes) Assert.Contains(nameof(E300T.CurrentStepIndex), _changes);
+            Assert.False(_machine.SetBendIndex(3));
+
+            Assert.True(_machine.ModifyAlpha_1(1.5));
+            Assert.True(_machine.ModifyAlpha_2(-0.5));
+            Assert.True(_machine.ModifyRTarget(12));
+            Assert.True(_machine.ModifyXTarget(99));
+            string json = null;
+            _machine.GetProgramInfo("P100", ref json);
+            var step = OPCUAProductConverter.ConvertToProduct(json).Steps[1];
+            Assert.Equal(new object[] { 1.5, -0.5, 12.0, 99.0 }, new[] { step.AngleCompensate1.Value, step.AngleCompensate2.Value, step.RTarget.Value, step.X_Targte.Value });
+        }
+
+        [Fact]
         public async Task RaisedAlarmsAppearAndResetClearsThem()
         {
             await Connect();
