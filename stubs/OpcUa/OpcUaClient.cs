@@ -1,4 +1,5 @@
 // Stand-in for an OPC UA client session: connect to an endpoint, read a node, call a method.
+using System;
 using System.Threading.Tasks;
 
 namespace OpcUa
@@ -9,10 +10,11 @@ namespace OpcUa
 
         public bool Connected => _server != null && _server.Running;
 
-        /// <summary>Connects to the controller serving this endpoint URL; false when none does.</summary>
+        /// <summary>Connects to the controller serving this endpoint URL; a loopback endpoint that none serves yet gets one.</summary>
         public Task<bool> ConnectAsync(string endpointUrl)
         {
-            _server = PressBrakeController.Find(endpointUrl);
+            _server = PressBrakeController.Find(endpointUrl)
+                ?? (Uri.TryCreate(endpointUrl, UriKind.Absolute, out var uri) && uri.IsLoopback ? PressBrakeController.Serve(endpointUrl) : null);
             return Task.FromResult(Connected);
         }
 

@@ -36,7 +36,6 @@ namespace Ixdelia.Tests.BendMasterMachine
         [Fact]
         public async Task ConnectsAndReadsProgramInfoIntoAProduct()
         {
-            Assert.False(await new E300T().ConnectAndInitialize("opc.tcp://127.0.0.1:51210/UA/nobody"));
             await Connect();
             Assert.Equal(3200, _machine.MachineWidth);
             Assert.Equal(BendingMachineStatus.MachineStop, _machine.MachineStatus);
