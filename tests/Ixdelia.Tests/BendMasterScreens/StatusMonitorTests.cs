@@ -21,6 +21,7 @@ namespace Ixdelia.Tests.BendMasterScreens
 
         static StatusMonitorViewModel EmptyMonitor(ScreensContainer screens)
         {
+            Directory.CreateDirectory(MonitorFolder);
             foreach (var list in new[] { "PhysicsInputDigitals", "PhysicsOutputDigitals", "VirtualOutputDigitals" })
                 File.Delete(Path.Combine(MonitorFolder, list + ".io"));
             return screens.Resolve<StatusMonitorViewModel>();
