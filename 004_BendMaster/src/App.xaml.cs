@@ -222,7 +222,7 @@ namespace BendMaster
                 // 展示页面 第一次进入页面的时候 数据为空 创建一个新的实体类 对象 
                 TheApp theApp = new TheApp();
                 theApp.CurrentLanguage = LangageType.zh_CN;
-                theApp.CurrentThemeColor = ThemeType.Dark;
+                theApp.CurrentThemeColor = ThemeType.Light;
                 theApp.CurrentProductName = "Product01";
                 theApp.CurrentLengthUnit = Ixdelia.BendMaster.Infrastructure.Enums.LengthUnit.mm;
                 theApp.CurrentPressureUnit = Ixdelia.BendMaster.Infrastructure.Enums.PressureUnit.ton;
