@@ -1,4 +1,5 @@
 using Ixdelia.BendMaster.Infrastructure.Events;
+using Ixdelia.BendMaster.Infrastructure.Interfaces;
 using Ixdelia.BendMaster.Infrastructure.Models;
 using Ixdelia.BendMaster.Module.Production.Views;
 using Prism.Ioc;
@@ -20,6 +21,9 @@ namespace BendMaster.ViewModels
         {
             // 订阅对话框显示事件（如果需要更新Shell的状态）
             EventAggregator.GetEvent<DialogEvent>().Subscribe(DialogShowChanged);
+            // The language saved in the settings replaces the one App.xaml loads, as E300T's shell does.
+            var app = provider.Resolve<IFileManager<TheApp>>().Import()[0];
+            if (app.CurrentLanguage != TranslationManager.GetCurrentLanguage()) TranslationManager.UpdateLanguage(app.CurrentLanguage);
         }
 
         /// <summary>
