@@ -12,6 +12,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class AnalogControl : ContentControl
     {
+        static AnalogControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(AnalogControl), new FrameworkPropertyMetadata(typeof(AnalogControl)));
+        }
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();

@@ -11,6 +11,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class DigitalControl : ContentControl
     {
+        static DigitalControl()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(DigitalControl), new FrameworkPropertyMetadata(typeof(DigitalControl)));
+        }
+
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();

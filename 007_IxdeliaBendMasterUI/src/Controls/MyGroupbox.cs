@@ -9,6 +9,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class MyGroupbox : GroupBox
     {
+        static MyGroupbox()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(MyGroupbox), new FrameworkPropertyMetadata(typeof(MyGroupbox)));
+        }
+
         /// <summary>
         /// Group box whose template may supply PART_AddButton and PART_EditButton; each click runs
         /// the matching command only if it is set and CanExecute(null) is true.

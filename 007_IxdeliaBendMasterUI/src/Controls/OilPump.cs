@@ -13,6 +13,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class OilPump: Control
     {
+        static OilPump()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(OilPump), new FrameworkPropertyMetadata(typeof(OilPump)));
+        }
+
         public static readonly DependencyProperty ClickCommandProperty =
             DependencyProperty.Register("ClickCommand", typeof(ICommand), typeof(OilPump), new PropertyMetadata(null));
 

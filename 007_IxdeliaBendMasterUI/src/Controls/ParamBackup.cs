@@ -7,6 +7,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     //备份参数面板控件
     public class ParamBackup : Button
     {
+        static ParamBackup()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ParamBackup), new FrameworkPropertyMetadata(typeof(ParamBackup)));
+        }
+
         //备份命令
         public static readonly DependencyProperty BackupCommandProperty =
             DependencyProperty.Register("BackupCommand", typeof(ICommand), typeof(ParamBackup), new PropertyMetadata(null));

@@ -9,6 +9,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class Program3DStep : Control
     {
+        static Program3DStep()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Program3DStep), new FrameworkPropertyMetadata(typeof(Program3DStep)));
+        }
+
         /// <summary>
         /// Two-digit text, and Step_PreviewMouseDown parses it as an integer, so page markers use
         /// PageIndex instead.

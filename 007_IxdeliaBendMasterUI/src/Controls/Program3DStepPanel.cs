@@ -11,6 +11,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class Program3DStepPanel : ContentControl
     {
+        static Program3DStepPanel()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Program3DStepPanel), new FrameworkPropertyMetadata(typeof(Program3DStepPanel)));
+        }
+
         private StackPanel _stepPanel;
 
         /// <summary>

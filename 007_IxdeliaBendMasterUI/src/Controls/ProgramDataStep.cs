@@ -9,6 +9,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class ProgramDataStep : Control
     {
+        static ProgramDataStep()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ProgramDataStep), new FrameworkPropertyMetadata(typeof(ProgramDataStep)));
+        }
+
         public static readonly DependencyProperty StepNumberProperty =
             DependencyProperty.Register("StepNumber", typeof(string), typeof(ProgramDataStep), new PropertyMetadata("00"));
 

@@ -13,6 +13,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class ProgramDataStepPanel : ContentControl
     {
+        static ProgramDataStepPanel()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ProgramDataStepPanel), new FrameworkPropertyMetadata(typeof(ProgramDataStepPanel)));
+        }
+
         public static readonly DependencyProperty SelectedStepProperty =
             DependencyProperty.Register("SelectedStep", typeof(int), typeof(ProgramDataStepPanel), new FrameworkPropertyMetadata(1, FrameworkPropertyMetadataOptions.AffectsRender));
 

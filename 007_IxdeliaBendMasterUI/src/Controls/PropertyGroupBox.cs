@@ -10,6 +10,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class PropertyGroupBox : GroupBox
     {
+        static PropertyGroupBox()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(PropertyGroupBox), new FrameworkPropertyMetadata(typeof(PropertyGroupBox)));
+        }
+
         public PropertyGroupBox()
         {
         }

@@ -11,6 +11,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class Ruler : Control
     {
+        static Ruler()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Ruler), new FrameworkPropertyMetadata(typeof(Ruler)));
+        }
+
         public static readonly DependencyProperty LengthProperty =
             DependencyProperty.Register("Length", typeof(int), typeof(Ruler), new PropertyMetadata(3000, OnWidthChanged));
 

@@ -13,6 +13,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class Tool : Control
     {
+        static Tool()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(Tool), new FrameworkPropertyMetadata(typeof(Tool)));
+        }
+
         public static readonly DependencyProperty IsSelectedProperty =
             DependencyProperty.Register("IsSelected", typeof(bool), typeof(Tool), new PropertyMetadata(false));
 

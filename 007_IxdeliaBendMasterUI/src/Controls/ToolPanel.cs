@@ -13,6 +13,11 @@ namespace Ixdelia.BendMaster.UI.Controls
 {
     public class ToolPanel : Control
     {
+        static ToolPanel()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ToolPanel), new FrameworkPropertyMetadata(typeof(ToolPanel)));
+        }
+
         public static readonly DependencyProperty CurrentModeProperty = DependencyProperty.Register(
             nameof(CurrentMode),
             typeof(EditMode),

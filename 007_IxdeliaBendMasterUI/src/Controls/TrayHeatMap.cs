@@ -12,6 +12,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class TrayHeatMap : ContentControl
     {
+        static TrayHeatMap()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(TrayHeatMap), new FrameworkPropertyMetadata(typeof(TrayHeatMap)));
+        }
+
         public string Header
         {
             get { return (string)GetValue(HeaderProperty); }

@@ -16,6 +16,11 @@ namespace Ixdelia.BendMaster.UI.Controls
     /// </summary>
     public class ValveArrayDataGrid : Control
     {
+        static ValveArrayDataGrid()
+        {
+            DefaultStyleKeyProperty.OverrideMetadata(typeof(ValveArrayDataGrid), new FrameworkPropertyMetadata(typeof(ValveArrayDataGrid)));
+        }
+
         /// <summary>
         /// Cells are only painted after TabItemIsLoadedEvent has reported true, because hidden tabs
         /// have no generated rows.
