@@ -29,6 +29,8 @@ namespace IxdeliaApiForPublic
 
         public IxdeliaApi_CLI(object parent)
         {
+            // No program runs yet: DO1 (program finished) reads 1, as after E_ProgStop.
+            Channels(E_IOType_CLI.DO)[1] = 1;
         }
 
         public bool connectToServer(string ip, bool reconnect)
@@ -200,7 +202,7 @@ namespace IxdeliaApiForPublic
 
         List<double> JogTarget() => _coord == E_CoordType_CLI.axisCoord ? _jPos : _wPos;
 
-        /// <summary>One jog step is 1 unit (degree or mm) along the axis (1-based).</summary>
+        /// <summary>One jog step is 1 unit (degree or mm) along the axis (1-based); a call with continuous false is the release and stops the jog.</summary>
         public bool E_JogMotion(int axisId, E_DistentionType_CLI dir, bool continuous) =>
             E_JogMicroMotion(axisId, dir, 1.0, continuous);
 
@@ -208,7 +210,7 @@ namespace IxdeliaApiForPublic
         {
             var target = JogTarget();
             if (!CanMove() || axisId < 1 || axisId > target.Count) return false;
-            lock (_lock) target[axisId - 1] += dir == E_DistentionType_CLI.forward ? distance : -distance;
+            if (continuous) lock (_lock) target[axisId - 1] += dir == E_DistentionType_CLI.forward ? distance : -distance;
             return true;
         }
 

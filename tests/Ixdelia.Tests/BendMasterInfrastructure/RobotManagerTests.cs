@@ -39,7 +39,7 @@ namespace Ixdelia.Tests.BendMasterInfrastructure
             Assert.Equal("工具坐标", robot.GetSystemCoordSwitch());
 
             Assert.True(robot.SetIOValue(2, "DO", new List<double> { 1, 0, 1 }));
-            Assert.Equal(new List<double> { 0, 1, 0, 1, 0 }, robot.DOCheck(5));
+            Assert.Equal(new List<double> { 1, 1, 0, 1, 0 }, robot.DOCheck(5));
             Assert.True(robot.SetIOValue(1, "DI", new List<double> { 5 }));
             Assert.Equal(new List<double> { 1, 0 }, robot.DICheck(2));
             Assert.True(robot.SetMetalOffset(3, new List<double> { 2.5 }));
@@ -106,8 +106,9 @@ namespace Ixdelia.Tests.BendMasterInfrastructure
             Assert.False(robot.IsHomePoint(home));
             Assert.True(robot.MovHomePont(home) > 0);
             Assert.True(robot.IsHomePoint(home));
-            // world jog: x moves 5 mm into the area
+            // world jog: pressing moves x 5 mm into the area, releasing stops it there
             robot.SystemCoordSwitch("世界坐标系");
+            Assert.True(robot.MoveBendPoint(2, 1, "+", 5, true));
             Assert.True(robot.MoveBendPoint(2, 1, "+", 5, false));
             Assert.True(robot.IsSafeArea(new List<double> { 0, 500, -200, 200, -100, 800 }));
             Assert.False(robot.IsSafeArea(new List<double> { 5, 500, -200, 200, -100, 800 }));
