@@ -786,7 +786,41 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
 
         private void OnChangeCurrentMoudle()
         {
-
+            if (SelectedTool == null) return;
+            DialogParameters keys = new DialogParameters();
+            keys.Add("OperateType", SelectedTool.Type == ToolType.Punch ? 1 : 2);
+            keys.Add("CurrentMoudle", SelectedTool);
+            dialogService.ShowDialog("AddOrChangeMoudle", keys, (arg) =>
+            {
+                if (arg.Result == ButtonResult.OK)
+                {
+                    // 名称改变前找出布局、列表和保存中对应的模具
+                    List<ToolModel> tools = ToolConfiguration.Where(x => x.IsWithin(SelectedTool))
+                        .Concat(ToolForDataGrid.Where(x => SelectedTool.IsWithin(x)))
+                        .Concat(ToolConfiguration_Save.Where(x => SelectedTool.IsWithin(x))).ToList();
+                    foreach (var tool in tools)
+                    {
+                        if (tool.Type == ToolType.Punch)
+                        {
+                            UpMoudle upMoudle = arg.Parameters.GetValue<UpMoudle>("UpMoudle");
+                            tool.ToolName = upMoudle.UpMoudleName;
+                            tool.Height = Convert.ToDouble(upMoudle.Height.Value);
+                            tool.Angle = Convert.ToDouble(upMoudle.Angle.Value);
+                            tool.Radius = Convert.ToDouble(upMoudle.Ra.Value);
+                        }
+                        else
+                        {
+                            DownMoudle downMoudle = arg.Parameters.GetValue<DownMoudle>("DownMoudle");
+                            tool.ToolName = downMoudle.DownMoudleName;
+                            tool.Height = Convert.ToDouble(downMoudle.Height.Value);
+                            tool.Angle = Convert.ToDouble(downMoudle.Angle.Value);
+                            tool.Radius = Convert.ToDouble(downMoudle.Ra.Value);
+                            tool.VOpening = Convert.ToDouble(downMoudle.VLength.Value);
+                        }
+                    }
+                    IsMoudlePropertiesModified = true;
+                }
+            });
         }
 
         private void OnUpdateRobotProgram()
