@@ -40,7 +40,6 @@ public class AesFileHelper
         catch (Exception ex)
         {
             fs.Dispose();
-            File.Delete(filePath);
             throw new Exception("File is corrupt or given key is invalid." + ex.Message);
         }
     }

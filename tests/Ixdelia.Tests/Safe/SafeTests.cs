@@ -18,12 +18,13 @@ namespace Ixdelia.Tests.Safe
         }
 
         [Fact]
-        public void FileThatDoesNotDecryptIsRefusedAndRemoved()
+        public void FileThatDoesNotDecryptIsRefusedAndKept()
         {
             var path = Path.GetTempFileName();
             AesFileHelper.Write("data", path, "another key", FileMode.Create);
             Assert.Throws<Exception>(() => AesFileHelper.ReadString(path, SystemSetting.SafeKey));
-            Assert.False(File.Exists(path));
+            Assert.True(File.Exists(path));
+            File.Delete(path);
         }
 
         [Fact]
