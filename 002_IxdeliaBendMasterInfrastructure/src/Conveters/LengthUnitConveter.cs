@@ -9,6 +9,8 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
 {
     public class LengthUnitConveter : IMultiValueConverter
     {
+        private LengthUnit _lastUnit = LengthUnit.mm;
+
         /// <summary>
         /// Formats values[0] as a length in the unit given by values[1]: two decimals for
         /// millimetres, three for inches.
@@ -18,6 +20,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
             string res = "0.00";
             try
             {
+                _lastUnit = values[1] is LengthUnit ? (LengthUnit)values[1] : LengthUnit.mm;
                 // A missing or unset unit is treated as millimetres.
                 if (values[1] == null || values[1] == System.Windows.DependencyProperty.UnsetValue || (LengthUnit)values[1] == LengthUnit.mm)
                 {
@@ -58,8 +61,8 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
         }
 
         /// <summary>
-        /// Parses the typed text back into the numeric source type and reports the unit as
-        /// millimetres.
+        /// Parses the typed text back into the numeric source type and reports the unit last
+        /// shown by Convert.
         /// </summary>
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
         {
@@ -71,8 +74,8 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
                 string inputString = value?.ToString() ?? "0";
 
                 // 确定单位
-                LengthUnit unit = LengthUnit.mm;
-                // Here the unit is always millimetres, so the inch branch below never runs.
+                LengthUnit unit = _lastUnit;
+                // The unit is the one last shown by Convert; inch input is converted below.
                 if (targetTypes.Length > 1 && targetTypes[1] == typeof(LengthUnit))
                 {
                     resultArray[1] = unit;
@@ -142,7 +145,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
                                 (object)decimal.Zero;
                 // The fallback gives a zero of the target's own numeric type so the binding does
                 // not reject it.
-                resultArray[1] = LengthUnit.mm;
+                resultArray[1] = _lastUnit;
             }
 
             return resultArray;
