@@ -27,9 +27,9 @@ namespace Ixdelia.BendMaster.Infrastructure.Extensions
             }
             if (param.Value != null)
             {
-                // The stored text is parsed as an int, so a non-int value throws here; the result
-                // is int divided by Rate, e.g. 1234 / 10.0 gives 123.4 when Rate is a double.
-                return int.Parse(param.Value?.ToString()) / param.Rate;
+                // The stored text is parsed as a double; the result is that value divided by
+                // Rate, e.g. 1234 / 10.0 gives 123.4.
+                return double.Parse(param.Value?.ToString()) / param.Rate;
             }
             return 0d;
         }

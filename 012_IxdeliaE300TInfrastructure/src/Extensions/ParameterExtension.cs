@@ -17,12 +17,12 @@ namespace Ixdelia.E300T.Infrastructure.Extensions
         #region GetValue
         public static object GetDisplayValue(this Parameter param)
         {
-            // Int parameters show the raw value; others divide the stored integer by Rate, so
+            // Int parameters show the raw value; others divide the stored value by Rate, so
             // Value 1250 with Rate 100 shows 12.5. A null Value shows as 0.
             if (param.ParameterType == typeof(int))
                 return param.Value == null ? 0 : int.Parse(param.Value?.ToString());
             else
-                return param.Value == null ? (double)0 : int.Parse(param.Value?.ToString()) / param.Rate;
+                return param.Value == null ? (double)0 : double.Parse(param.Value?.ToString()) / param.Rate;
         }
         public static string GetRangeText(this Parameter param, ParameterSpecialType type = ParameterSpecialType.None)
         {
