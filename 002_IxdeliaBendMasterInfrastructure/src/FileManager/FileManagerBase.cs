@@ -77,7 +77,16 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
 
         private T? LoadFile(FileInfo file)
         {
-            T? sample = _stream.Import(file);
+            T? sample;
+            try
+            {
+                sample = _stream.Import(file);
+            }
+            catch (Exception)
+            {
+                //leave the bak file for recovery
+                return default;
+            }
             string backPath = file.FullName + ".bak";
             if (File.Exists(backPath))
             {

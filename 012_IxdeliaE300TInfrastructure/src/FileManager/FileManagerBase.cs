@@ -58,7 +58,6 @@ public class FileManagerBase<T> : IFileManager<T>
                 {
                     File.Delete(backupFile);
                 }
-                isDeleted = true;
             }
             //删除操作只会发生在一个匹配上面
             break;

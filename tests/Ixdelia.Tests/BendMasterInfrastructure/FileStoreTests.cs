@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using Ixdelia.BendMaster.Infrastructure.FileManager;
 using Ixdelia.BendMaster.Infrastructure.Models;
@@ -47,6 +48,23 @@ namespace Ixdelia.Tests.BendMasterInfrastructure
             Assert.Single(read[0].Steps);
             Assert.True(products.Delete(product));
             Assert.Empty(products.Import());
+        }
+
+        [Fact]
+        public void ADamagedFileIsRestoredFromItsBackupOrKept()
+        {
+            var products = FileManagerBase<Product>.CreateJsonAesManager(Path.Combine(_dir, "Products"));
+            products.Suffix = "pdt";
+            products.Save(new Product { ProgramName = "P7" });
+            products.Save(new Product { ProgramName = "P8" });
+            products.Import();
+            File.WriteAllText(Path.Combine(_dir, "Products", "P8.pdt"), "damaged");
+            Assert.Equal(new[] { "P7", "P8" }, products.Import().ConvertAll(p => p.ProgramName).OrderBy(n => n));
+
+            var parameterFile = Path.Combine(_dir, "Parameter.pa");
+            File.WriteAllText(parameterFile, "damaged");
+            ParameterManager.CreateJsonAESParameterManager(parameterFile).Import();
+            Assert.Equal("damaged", File.ReadAllText(parameterFile));
         }
 
         [Fact]
