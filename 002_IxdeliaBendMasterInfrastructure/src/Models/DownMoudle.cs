@@ -205,15 +205,16 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
         public void UpdateWith(DownMoudle TempDie)
         {
             ImageStr = TempDie.ImageStr;
-            // Name and DownMoudleName write the same field; only the second assignment raises
+            // Name and DownMoudleName write the same field; only the DownMoudleName assignment raises
             // notification.
-            Name = TempDie.Name;
             DownMoudleName = TempDie.DownMoudleName;
+            Name = TempDie.Name;
             VLength.Value=TempDie.VLength is not null ? Convert.ToDouble(TempDie.VLength.Value) : 0;
             Height.Value = TempDie.Height is not null ? Convert.ToDouble(TempDie.Height.Value) : 0;
             Ra.Value = TempDie.Ra is not null ? Convert.ToDouble(TempDie.Ra.Value) : 0;
             Angle.Value = TempDie.Angle is not null ? Convert.ToDouble(TempDie.Angle.Value) : 0;
             SLength.Value=TempDie.SLength is not null ? Convert.ToDouble(TempDie.SLength.Value) : 0;
+            ShiftPoint.Value = TempDie.ShiftPoint is not null ? Convert.ToDouble(TempDie.ShiftPoint.Value) : 0;
             // The segment collection is shared with the source die, not copied.
             MoudleSegments = TempDie.MoudleSegments;
         }

@@ -351,16 +351,17 @@ namespace Ixdelia.E300T.Infrastructure.Models
         public void UpdateWith(DownMoudle TempDie)
         {
             ImageStr = TempDie.ImageStr;
-            Name = TempDie.Name;
             DownMoudleName = TempDie.DownMoudleName;
+            Name = TempDie.Name;
             // A missing parameter on the source becomes 0 instead of being skipped.
             VLength.Value = TempDie.VLength == null ? 0 : Convert.ToDouble(TempDie.VLength.Value);
             Height.Value = TempDie.Height == null ? 0 : Convert.ToDouble(TempDie.Height.Value);
             Ra.Value = TempDie.Ra == null ? 0 : Convert.ToDouble(TempDie.Ra.Value);
             Angle.Value = TempDie.Angle == null ? 0 : Convert.ToDouble(TempDie.Angle.Value);
             SLength.Value = TempDie.SLength == null ? 0 : Convert.ToDouble(TempDie.SLength.Value);
-            // Segments are shared by reference with the source, not copied; Width, ShiftPoint and
-            // ShapeType are not updated.
+            ShiftPoint.Value = TempDie.ShiftPoint == null ? 0 : Convert.ToDouble(TempDie.ShiftPoint.Value);
+            // Segments are shared by reference with the source, not copied; Width and ShapeType
+            // are not updated.
             MoudleSegments = TempDie.MoudleSegments;
         }
 
