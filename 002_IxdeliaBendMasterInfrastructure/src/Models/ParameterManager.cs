@@ -71,6 +71,10 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             {
                 // File.Delete does not throw for a missing file. Every failure here is swallowed,
                 // leaving the list as it was.
+                if (!File.Exists(_path + ".bak"))
+                {
+                    return;
+                }
                 File.Delete(_path);
                 File.Copy(_path + ".bak", _path);
                 // The copy inherits the hidden bit from the backup; it is cleared so the main file

@@ -35,6 +35,13 @@ namespace Ixdelia.Tests.E300TInfrastructure
         {
             using var app = new E300TApp();
             var path = Path.Combine(app.Dir, "Parameter.pa");
+            var original = File.ReadAllBytes(path);
+            File.WriteAllText(path, "damaged");
+            ParameterManager.CreateJsonAESParameterManager(path).Import();
+            // with no backup yet, the damaged file is kept
+            Assert.Equal("damaged", File.ReadAllText(path));
+
+            File.WriteAllBytes(path, original);
             ParameterManager.CreateJsonAESParameterManager(path).Import();
             File.WriteAllText(path, "damaged");
 
