@@ -983,10 +983,10 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             string time = null;
             double oldTime = 0;
             obj.E_GetVarValue(E_VarType_CLI.OtherType, WorkPieceProcessTime, E_ScopeType_CLI.local, ref time);
-            // double.Parse throws on any text that is not a number in the current culture, such as
-            // "false". Only null falls back to 0.
+            // Any text that is not a number in the current culture, such as "false", falls back
+            // to 0, and so does null.
             if (time != null)
-                oldTime = double.Parse(time);
+                double.TryParse(time, out oldTime);
             return oldTime;
         }
 

@@ -74,6 +74,7 @@ namespace Ixdelia.Tests.BendMasterInfrastructure
             robot.obj.E_SetVarValue(E_VarType_CLI.intType, "Pick", "3", E_ScopeType_CLI.local);
             robot.obj.E_SetVarValue(E_VarType_CLI.OtherType, "WorkPieceRead", "true", E_ScopeType_CLI.local);
             Assert.Equal(new List<int> { 3, 0 }, robot.GetRemainingBlankNumber());
+            Assert.Equal(0d, robot.WorkPieceProcessTime("WorkPieceProcessTime"));
             Assert.Equal("BOOL$$true,false,", robot.ReadPickFlag("WorkPieceRead"));
             robot.SetReadPickFlag("WorkPieceRead");
             Assert.Equal("BOOL$$false,false,", robot.ReadPickFlag("WorkPieceRead"));
