@@ -101,7 +101,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             set
             {
                 // 移除旧引用的监听
-                if (_angleCompensate1 != null)
+                if (_angleCompensate1 != null && !ReferenceEquals(_angleCompensate1, value))
                 {
                     _angleCompensate1.PropertyChanged -= OnParameterValueChanged;
                 }
@@ -168,7 +168,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             set
             {
                 // 移除旧引用的监听
-                if (_angleCompensate2 != null)
+                if (_angleCompensate2 != null && !ReferenceEquals(_angleCompensate2, value))
                 {
                     _angleCompensate2.PropertyChanged -= OnParameterValueChanged;
                 }
@@ -223,7 +223,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             set
             {
                 // 移除旧引用的监听
-                if (_xTargte != null)
+                if (_xTargte != null && !ReferenceEquals(_xTargte, value))
                 {
                     _xTargte.PropertyChanged -= OnParameterValueChanged;
                 }
@@ -365,7 +365,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             set
             {
                 // 移除旧引用的监听
-                if (_rTarget != null)
+                if (_rTarget != null && !ReferenceEquals(_rTarget, value))
                 {
                     _rTarget.PropertyChanged -= OnParameterValueChanged;
                 }
