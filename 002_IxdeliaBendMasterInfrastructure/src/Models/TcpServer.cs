@@ -164,7 +164,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
 
                                 product.RobotSteps=new ObservableCollection<RobotStep>();
 
-                                for (int i = 0; i < product.Steps.Count; i++)
+                                for (int i = 0; i < opc.Steps.Count; i++)
                                 {
                                     product.RobotSteps.Add(new RobotStep() { });
                                 }
