@@ -146,6 +146,7 @@ namespace Ixdelia.BendMaster.Infrastructure.Models
             UpMoudleName = t.UpMoudleName;
             ImageStr = t.ImageStr;
             Height = t.Height;
+            Width = t.Width;
             Ra = t.Ra;
             Angle = t.Angle;
             HemHeight = t.HemHeight;

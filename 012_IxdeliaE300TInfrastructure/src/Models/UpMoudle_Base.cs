@@ -142,7 +142,7 @@ namespace Ixdelia.E300T.Infrastructure.Models
 
         /// <summary>
         /// The Parameter objects and the segment collection are shared by reference rather than
-        /// copied, so later edits to either punch show in both. Width, ID, ShapeType and
+        /// copied, so later edits to either punch show in both. ID, ShapeType and
         /// DateTimeCreated are not copied.
         /// </summary>
         public void UpdateWith(UpMoudle t)
@@ -151,6 +151,7 @@ namespace Ixdelia.E300T.Infrastructure.Models
             UpMoudleName = t.UpMoudleName;
             ImageStr = t.ImageStr;
             Height = t.Height;
+            Width = t.Width;
             Ra = t.Ra;
             Angle = t.Angle;
             HemHeight = t.HemHeight;
