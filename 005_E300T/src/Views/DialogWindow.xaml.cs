@@ -29,9 +29,15 @@ namespace E300T.Views
             this.Height = Application.Current.MainWindow.Height;
             this.Left = Application.Current.MainWindow.Left;
             this.Top = Application.Current.MainWindow.Top;
-            // These handlers are attached to the main window and are never detached in this class.
-            Application.Current.MainWindow.LocationChanged += MainWindow_LocationChanged;
-            Application.Current.MainWindow.SizeChanged += MainWindow_SizeChanged;
+            // These handlers are attached to the main window and are detached when this dialog closes.
+            Window mainWindow = Application.Current.MainWindow;
+            mainWindow.LocationChanged += MainWindow_LocationChanged;
+            mainWindow.SizeChanged += MainWindow_SizeChanged;
+            this.Closed += (s, args) =>
+            {
+                mainWindow.LocationChanged -= MainWindow_LocationChanged;
+                mainWindow.SizeChanged -= MainWindow_SizeChanged;
+            };
             canClose = false;
         }
 
