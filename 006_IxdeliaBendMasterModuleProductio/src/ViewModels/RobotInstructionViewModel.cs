@@ -9,6 +9,7 @@ using Prism.Regions;
 using Prism.Services.Dialogs;
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 
@@ -18,6 +19,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
     {
         private IFileManager<TheApp> _theAppManager;
         private List<TheApp> theApp;
+        private readonly CancellationTokenSource _pollCts = new CancellationTokenSource();
         public event Action<IDialogResult> RequestClose;
         private string _movementMode = "Manual";
         public string MovementMode
@@ -305,13 +307,11 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             Task.Run(() => ReadRobotAxisData());
         }
         /// <summary>
-        /// Polls the robot every 300 ms for the life of the process; the loop has no exit, so it
-        /// keeps running after the dialog closes and the properties it sets keep raising change
-        /// notifications.
+        /// Polls the robot every 300 ms until the dialog closes.
         /// </summary>
         private async Task ReadRobotAxisData()
         {
-            while (true)
+            while (!_pollCts.IsCancellationRequested)
             {
                 await Task.Delay(300);
 
@@ -426,6 +426,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
 
         public void OnDialogClosed()
         {
+            _pollCts.Cancel();
         }
 
         public void OnDialogOpened(IDialogParameters parameters)
