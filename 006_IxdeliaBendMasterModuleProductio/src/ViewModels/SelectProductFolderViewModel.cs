@@ -240,8 +240,8 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                     try
                     {
                         // The new folder is created inside the selected folder; with nothing
-                        // selected, the path is just the typed name.
-                        string path = Path.Combine(CurrentSelectedNode.FolderPath, str);
+                        // selected, it is created inside the Products folder.
+                        string path = Path.Combine(CurrentSelectedNode.FolderPath == "" ? AppDomain.CurrentDomain.BaseDirectory + "Products" : CurrentSelectedNode.FolderPath, str);
 
 
                         if (!Directory.Exists(path))
@@ -289,7 +289,16 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
 
                 // Recursive delete removes every sub-folder and .pdt file without further prompts;
                 // the warning above is the only confirmation.
-                Directory.Delete(oldpath, true);
+                try
+                {
+                    Directory.Delete(oldpath, true);
+                }
+                catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
+                {
+                    LoadFileSystem(AppDomain.CurrentDomain.BaseDirectory + "Products");
+                    SelectedItemChanged(CurrentSelectedNode);
+                    return;
+                }
 
                 LoadFileSystem(AppDomain.CurrentDomain.BaseDirectory + "Products");
 
@@ -342,6 +351,9 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                     }
                 }
                 catch (UnauthorizedAccessException ex)
+                {
+                }
+                catch (DirectoryNotFoundException ex)
                 {
                 }
             }
