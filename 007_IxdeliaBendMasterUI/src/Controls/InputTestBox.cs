@@ -116,8 +116,8 @@ namespace Ixdelia.BendMaster.UI.Controls
                 // CustomCommand as well.
                 Keyboard.ClearFocus();
 
-                // 1. 非空校验：命令存在且可执行
-                if (CustomCommand != null && CustomCommand.CanExecute(null))
+                // 1. 非空校验：命令存在且可执行（焦点已失去时 OnLostFocus 已执行过命令）
+                if (this.IsFocused && CustomCommand != null && CustomCommand.CanExecute(null))
                 {
                     // 2. 兼容MVVM：同时触发绑定命令
                     CustomCommand.Execute(null);
@@ -130,8 +130,8 @@ namespace Ixdelia.BendMaster.UI.Controls
         // 失去焦点时，更新绑定源：控件数据推送到绑定源上
         protected override void OnLostFocus(RoutedEventArgs e)
         {
-            // Runs on every focus loss, including after Enter, so a bound command must tolerate
-            // running twice for one edit.
+            // Runs on every focus loss, including after Enter; the Enter handler then skips its
+            // own run of the command, so it runs once per edit.
             BindingExpression bindingExpression = this.GetBindingExpression(TextProperty);
             bindingExpression?.UpdateSource();
 
