@@ -12,9 +12,9 @@ namespace Ixdelia.BendMaster.UI.Controls
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
             base.OnMouseDown(e);
-            // CanExecute is never consulted, so the command runs even when it reports that it
-            // cannot.
-            if (ClickCommand != null)
+            // CanExecute is consulted, so the command runs only when it reports that it
+            // can.
+            if (ClickCommand != null && ClickCommand.CanExecute(null))
             {
                 ClickCommand.Execute(null);
             }

@@ -30,9 +30,10 @@ namespace Ixdelia.E300T.UI.Controls
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
             base.OnMouseDown(e);
-            // Fires on a press of any mouse button without checking CanExecute. Mode is only
+            // Fires on a press of any mouse button when CanExecute allows it. Mode is only
             // stored and is not passed to the command.
-            ClickCommand?.Execute(null);
+            if (ClickCommand != null && ClickCommand.CanExecute(null))
+                ClickCommand.Execute(null);
         }
     }
 }
