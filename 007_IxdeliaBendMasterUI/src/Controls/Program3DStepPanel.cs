@@ -153,15 +153,17 @@ namespace Ixdelia.BendMaster.UI.Controls
             // For example, 23 steps gives 3 pages and 20 steps gives 2.
             var maxPages = (TotalSteps - 1) / 10 + 1;//最大页数=(总步数/10)向上取整
 
-            var currentPage = (SelectedStep - 1) / 10 + 1; //当前页数=(当前步骤数/10)向上取整
+            // The selected step is shown as the last step when it is beyond TotalSteps.
+            int shownStep = System.Math.Min(SelectedStep, TotalSteps);
+            var currentPage = (shownStep - 1) / 10 + 1; //当前页数=(当前步骤数/10)向上取整
             // Number of full pages before the current page; each of them becomes one "..." tab
             // placed in front.
-            var currentPageCount = (SelectedStep - 1) / 10;//当前页已使用步数
+            var currentPageCount = (shownStep - 1) / 10;//当前页已使用步数
             var nextPages = maxPages - currentPageCount - 1;//下一页数
 
             // Position of the selected step among the children after the previous-page tabs are
             // inserted. For example, step 23 gives 2 + 2 = 4.
-            int selectedIndex = (SelectedStep - 1) % 10 + currentPageCount;
+            int selectedIndex = (shownStep - 1) % 10 + currentPageCount;
 
             //不是最后一页，step=10
             if (currentPage != maxPages)
@@ -215,12 +217,12 @@ namespace Ixdelia.BendMaster.UI.Controls
                 _stepPanel.Children.Add(step_page_next);
             }
             (_stepPanel.Children[0] as Program3DStep).IsFirstStep = true;
-            // If SelectedStep is beyond TotalSteps on the last page, selectedIndex lands on a
-            // "..." tab or past the end of the list.
+            // shownStep is limited to TotalSteps, so selectedIndex lands on a step tab of the
+            // current page.
             Program3DStep selectedStep = _stepPanel.Children[selectedIndex] as Program3DStep;
             selectedStep.IsSelected = true;
             selectedStep.IsPrevious = false;
-            selectedStep.StepNumber = SelectedStep.ToString("00");
+            selectedStep.StepNumber = shownStep.ToString("00");
             // z 25 is above both 0 to selectedIndex-1 on the left and 25 - i on the right, so the
             // selected tab overlaps its neighbours.
             Panel.SetZIndex(selectedStep, 25);

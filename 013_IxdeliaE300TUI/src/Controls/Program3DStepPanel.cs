@@ -161,16 +161,18 @@ namespace Ixdelia.E300T.UI.Controls
             int count = (this.TotalSteps - 1) % 10;
             //总共页数
             int pageCount = (this.TotalSteps - 1) / 10 + 1;
+            // The selected step is shown as the last step when it is beyond TotalSteps.
+            int shownStep = System.Math.Min(this.SelectedStep, this.TotalSteps);
             //当前页
-            int pageIndex = (this.SelectedStep - 1) / 10 + 1;
+            int pageIndex = (shownStep - 1) / 10 + 1;
             //前需要显示的页面
-            int beforePageCount = (this.SelectedStep - 1) / 10;
+            int beforePageCount = (shownStep - 1) / 10;
             //后需要显示的页面
             int afterPageCount = pageCount - beforePageCount - 1;
 
             //选中所在位置
             //从0开始算
-            int i = (this.SelectedStep - 1) % 10 + beforePageCount;
+            int i = (shownStep - 1) % 10 + beforePageCount;
 
 
             // Only the last page can hold fewer than ten steps. For 25 steps, count stays 4 there,
@@ -232,7 +234,7 @@ namespace Ixdelia.E300T.UI.Controls
             var selectedStep = (this._stepPanel.Children[i] as Program3DStep)!;
             selectedStep.IsSelected = true;
             selectedStep.IsPrevious = false;
-            selectedStep.StepNumber = this.SelectedStep.ToString("00");
+            selectedStep.StepNumber = shownStep.ToString("00");
             // Tiles overlap. The selected tile is on top, and the others fall away in z-order with
             // their distance from it.
             Panel.SetZIndex(selectedStep, 25);
