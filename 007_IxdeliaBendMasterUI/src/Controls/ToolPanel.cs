@@ -331,6 +331,7 @@ namespace Ixdelia.BendMaster.UI.Controls
         private bool isMoved = false;
         private Models.ToolModel toolModel;
         private Models.ToolModel rembMoveTool;
+        private double toolModelStartLocation;
 
         private void Border_MouseDown(object sender, MouseButtonEventArgs e)
         {
@@ -374,6 +375,7 @@ namespace Ixdelia.BendMaster.UI.Controls
                 this.moveMin = data[data.LastIndexOf(SelectedToolInList!.Location) - 1] + SelectedTool.Location - SelectedToolInList.Location;
                 this.moveMax = data[data.IndexOf(SelectedToolInList.End) + 1] - SelectedToolInList.End + SelectedTool.End;
                 this.toolModel = ToolConfiguration_Save!.FirstOrDefault(s => SelectedToolInList.IsWithin(s, 0.0001))!;
+                this.toolModelStartLocation = this.toolModel?.Location ?? 0;
             }
             else
             {
@@ -596,7 +598,7 @@ namespace Ixdelia.BendMaster.UI.Controls
 
                             // A snap that would push the block's start outside 0 to MachineWidth
                             // is dropped as well.
-                            if(SelectedToolInList!.Location - poor < 0 || SelectedToolInList.Location - poor > MachineWidth)
+                            if(moveTool != null && (SelectedToolInList!.Location - poor < 0 || SelectedToolInList.Location - poor > MachineWidth))
                             {
                                 this.pairTool = null;
                                 moveTool.AdsorptionState = false;
@@ -638,6 +640,8 @@ namespace Ixdelia.BendMaster.UI.Controls
                 // tool, so part of a segment is being dragged away from the rest.
                 if (SelectedToolInList!.Location != rembMoveTool.Location && ShowListTools!.Count > 1)
                 {
+                    // The segment stays where it was; only the moved part leaves it.
+                    this.toolModel.Location = this.toolModelStartLocation;
                     // The moved part came from the left end of its segment: the segment shrinks
                     // from the left by the moved length.
                     if (rembMoveTool.Location == this.toolModel.Location)
