@@ -107,13 +107,21 @@ namespace Ixdelia.BendMaster.UI.Controls
         }
         public ValveArrayDataGrid()
         {
-            // The handler captures this through a static event. The instance therefore stays
-            // referenced by the event for as long as the event holds the handler.
-            TabItemIsLoadedEvent += (s, b) =>
+            // The handler is removed from the static event on Unloaded and added again on Loaded,
+            // so the event does not keep an unloaded instance referenced.
+            TabItemIsLoadedEvent += OnTabItemIsLoaded;
+            Loaded += (s, e) =>
             {
-                _tabItemIsLoaded = b;
-                this.UpdateVisual();
+                TabItemIsLoadedEvent -= OnTabItemIsLoaded;
+                TabItemIsLoadedEvent += OnTabItemIsLoaded;
             };
+            Unloaded += (s, e) => TabItemIsLoadedEvent -= OnTabItemIsLoaded;
+        }
+
+        private void OnTabItemIsLoaded(object s, bool b)
+        {
+            _tabItemIsLoaded = b;
+            this.UpdateVisual();
         }
 
         /// <summary>
@@ -169,7 +177,11 @@ namespace Ixdelia.BendMaster.UI.Controls
             var dg = d as ValveArrayDataGrid;
             DataGridLength width = 100;
             // This needs the template applied first. dataGrid is null until OnApplyTemplate runs,
-            // so setting ColumnsNames before then throws.
+            // which builds the columns itself.
+            if (dg.dataGrid == null)
+            {
+                return;
+            }
             dg.dataGrid.Columns.Clear();
             for (int i = 0; i < dg.ColumnsNames.Count; i++)
             {
@@ -250,7 +262,7 @@ namespace Ixdelia.BendMaster.UI.Controls
         private DataGridRow GetRow(int index)
         {
             DataGridRow row = (DataGridRow)this.dataGrid.ItemContainerGenerator.ContainerFromIndex(index);
-            if (row == null)
+            if (row == null && index < this.dataGrid.Items.Count)
             {
                 // A virtualized row is only generated once scrolled into view. The retry may still
                 // return null.
@@ -296,6 +308,10 @@ namespace Ixdelia.BendMaster.UI.Controls
             if (dataGrid != null)
             {
                 dataGrid.LoadingRow += DataGrid_LoadingRow;
+                if (ColumnsNames != null)
+                {
+                    OnColumnsChanged(this, default);
+                }
             }
         }
 
