@@ -18,29 +18,38 @@ namespace Ixdelia.BendMaster.UI.Controls
             set { SetValue(IsEvenlyDistributedProperty, value); }
         }
 
+        private int _rows;
+        private int _columns;
+
         protected override Size MeasureOverride(Size constraint)
         {
             UpdateComputedValues();
 
-            // Each child gets one cell's share of the space. The panel always asks for the whole
-            // constraint.
-            Size childConstraint = new Size(constraint.Width / Columns, constraint.Height / Rows);
+            // Each child gets one cell's share of the space. The panel asks for the whole
+            // constraint where it is finite, and otherwise for the largest child times the cell count.
+            Size childConstraint = new Size(constraint.Width / _columns, constraint.Height / _rows);
+            double maxChildWidth = 0;
+            double maxChildHeight = 0;
             foreach (UIElement child in InternalChildren)
             {
                 child.Measure(childConstraint);
+                maxChildWidth = System.Math.Max(maxChildWidth, child.DesiredSize.Width);
+                maxChildHeight = System.Math.Max(maxChildHeight, child.DesiredSize.Height);
             }
 
-            return constraint;
+            return new Size(
+                double.IsInfinity(constraint.Width) ? maxChildWidth * _columns : constraint.Width,
+                double.IsInfinity(constraint.Height) ? maxChildHeight * _rows : constraint.Height);
         }
 
         protected override Size ArrangeOverride(Size arrangeSize)
         {
             UpdateComputedValues();
-            double childWidth = arrangeSize.Width / Columns;
-            double childHeight = arrangeSize.Height / Rows;
+            double childWidth = arrangeSize.Width / _columns;
+            double childHeight = arrangeSize.Height / _rows;
 
-            int rows = Rows;
-            int columns = Columns;
+            int rows = _rows;
+            int columns = _columns;
 
             // Collapsed children take no slot and are never arranged.
             var visibleChildren = InternalChildren.Cast<UIElement>().Where(c => c.Visibility != Visibility.Collapsed).ToList();
@@ -96,13 +105,20 @@ namespace Ixdelia.BendMaster.UI.Controls
             // This counts all children, including collapsed ones, so auto-sizing can reserve slots
             // that stay empty.
             var itemCount = this.InternalChildren.Count;
-            // If either count is unset, both are derived as a near-square shape. For example, 10
-            // children gives 4 columns and 3 rows. With zero children both stay 0 and the
-            // divisions above produce infinity or NaN.
-            if (Rows == 0 || Columns == 0)
+            // An unset count is derived on each call, so it follows the child count: from the
+            // other count when that is set, else as a near-square shape. For example, 10 children
+            // gives 4 columns and 3 rows. Both stay at least 1.
+            _rows = Rows;
+            _columns = Columns;
+            if (_rows == 0 || _columns == 0)
             {
-                Columns = (int)System.Math.Ceiling(System.Math.Sqrt(itemCount));
-                Rows = (int)System.Math.Ceiling((double)itemCount / Columns);
+                if (_columns == 0)
+                    _columns = _rows == 0
+                        ? (int)System.Math.Ceiling(System.Math.Sqrt(itemCount))
+                        : (int)System.Math.Ceiling((double)itemCount / _rows);
+                _columns = System.Math.Max(1, _columns);
+                if (_rows == 0)
+                    _rows = System.Math.Max(1, (int)System.Math.Ceiling((double)itemCount / _columns));
             }
         }
     }
