@@ -124,8 +124,9 @@ namespace Ixdelia.E300T.Communication.Models
                     values = new ushort[2];
              
 
-                    // If the text does not parse, TryParse leaves 0, and 0 is what gets written.
-                    int.TryParse(tag.Value.ToString(), out int val2);
+                    // If the text does not parse, an ArgumentException is thrown.
+                    if (!int.TryParse(tag.Value.ToString(), out int val2))
+                        throw new ArgumentException("Tag value cannot be converted to Int");
                     bytesTemp = BitConverter.GetBytes(val2);
                     // The low-order word goes first. For example, 0x00010002 becomes { 0x0002,
                     // 0x0001 } on a little-endian host.
@@ -136,7 +137,8 @@ namespace Ixdelia.E300T.Communication.Models
                     values = new ushort[1];
                   
 
-                    short.TryParse(tag.Value.ToString(), out short val4);
+                    if (!short.TryParse(tag.Value.ToString(), out short val4))
+                        throw new ArgumentException("Tag value cannot be converted to Short");
                     bytesTemp = BitConverter.GetBytes(val4);
                     values[0] = BitConverter.ToUInt16(bytesTemp, 0);
                     break;
@@ -164,7 +166,8 @@ namespace Ixdelia.E300T.Communication.Models
                     case DataType.Int:
          
 
-                        int.TryParse(tag.Value.ToString(), out int val2);
+                        if (!int.TryParse(tag.Value.ToString(), out int val2))
+                            throw new ArgumentException("Tag value cannot be converted to Int");
                         var bytesTemp = BitConverter.GetBytes(val2);
                         values.Add(
                             BitConverter.ToUInt16(bytesTemp, 0));
@@ -174,7 +177,8 @@ namespace Ixdelia.E300T.Communication.Models
                     case DataType.Short:
               
 
-                        short.TryParse(tag.Value.ToString(), out short val4);
+                        if (!short.TryParse(tag.Value.ToString(), out short val4))
+                            throw new ArgumentException("Tag value cannot be converted to Short");
                         var bytesTemp2 = BitConverter.GetBytes(val4);
                         values.Add(
                             BitConverter.ToUInt16(bytesTemp2, 0));

@@ -42,6 +42,9 @@ namespace Ixdelia.Tests.E300TCommunication
             Assert.Equal(0, _f.Link.Write(P(ParameterCommand.EB_DestPosX, 123456)).Result);
             Assert.Equal(0, _f.Link.Write(P(ParameterCommand.OperateMode, -2)).Result);
             Assert.Equal(123456, _f.Held(ParameterCommand.EB_DestPosX));
+            // a value that is no whole number is refused, not written as 0
+            Assert.Equal(1, _f.Link.Write(P(ParameterCommand.EB_DestPosX, 12.5)).Result);
+            Assert.Equal(123456, _f.Held(ParameterCommand.EB_DestPosX));
             Assert.Equal(0xFFFE, regs[2 * (int)ParameterCommand.OperateMode]);
 
             int bits = BitConverter.SingleToInt32Bits(12.5f);
