@@ -110,7 +110,7 @@ public class UsbMonitor : BindableBase
     /// <param name="saveDirPath"></param>
     public void CopyDirectory( string sourceDirPath, string saveDirPath )
     {
-        // Any exception ends the copy silently, and files copied before it stay in place.
+        // Any exception ends the copy and is passed to the caller, and files copied before it stay in place.
         try
         {
             if( !Directory.Exists( saveDirPath ) )
@@ -135,6 +135,7 @@ public class UsbMonitor : BindableBase
         }
         catch (Exception)
         {
+            throw;
         }
     }
 }
