@@ -21,11 +21,21 @@ public partial class ValveArrayDataGrid : UserControl
         InitializeComponent();
         // TabItemIsLoadedEvent is static, so one RaiseTabItemIsLoadedEvent call reaches every
         // ValveArrayDataGrid instance, and each repaints from its own Map.
-        TabItemIsLoadedEvent += (s, b) =>
+        // The handler is removed on Unloaded and added again on Loaded, so the static event does
+        // not keep an unloaded instance referenced.
+        TabItemIsLoadedEvent += OnTabItemIsLoaded;
+        Loaded += (s, e) =>
         {
-            _tabItemIsLoaded = b;
-            UpdateVisual();
+            TabItemIsLoadedEvent -= OnTabItemIsLoaded;
+            TabItemIsLoadedEvent += OnTabItemIsLoaded;
         };
+        Unloaded += (s, e) => TabItemIsLoadedEvent -= OnTabItemIsLoaded;
+    }
+
+    private void OnTabItemIsLoaded(object? s, bool b)
+    {
+        _tabItemIsLoaded = b;
+        UpdateVisual();
     }
 
     /// <summary>
@@ -157,8 +167,8 @@ public partial class ValveArrayDataGrid : UserControl
                 {
                     await Task.Delay(10);
                 }
-                // Map bounds drive the loop, so Map must be no larger than RowsNames.Count by
-                // ColumnsNames.Count, because GetRow indexes dataGrid.Items by the row number.
+                // Map bounds drive the loop; rows of Map beyond RowsNames.Count have no grid row,
+                // so GetRow returns null for them and they are skipped.
                 int rows = Map.GetLength(0);
                 int colunms = Map.GetLength(1);
                 for (int i = 0; i < rows; i++)
@@ -292,7 +302,7 @@ public partial class ValveArrayDataGrid : UserControl
         var row = (DataGridRow)dataGrid.ItemContainerGenerator.ContainerFromIndex(index);
         // Virtualized rows outside the viewport have no container until they are scrolled into
         // view.
-        if (row == null)
+        if (row == null && index < dataGrid.Items.Count)
         {
             dataGrid.ScrollIntoView(dataGrid.Items[index]);
             row = (DataGridRow)dataGrid.ItemContainerGenerator.ContainerFromIndex(index);
