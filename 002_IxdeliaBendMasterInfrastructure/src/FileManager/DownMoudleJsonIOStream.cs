@@ -3,6 +3,7 @@ using Ixdelia.BendMaster.Infrastructure.Interfaces;
 using Ixdelia.BendMaster.Infrastructure.Models;
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -30,8 +31,8 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
             }
             else
             {
-                // The template has no DieMute and no VOpening element. For a new file, ShiftPoint
-                // is therefore never written, and Import reads both values back as 0. The
+                // The template has no DieMute and no VOpening element. DieMute is added below
+                // when ShiftPoint is written; VOpening is not, so Import reads it back as 0. The
                 // template's segment entries are named "Segement" and sit directly under
                 // IxdeliaData. Import only reads "Segment", so these entries are never loaded as
                 // segments.
@@ -294,10 +295,15 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
 
             // 更新或创建元素和属性
             doc.Descendants("XSafe").FirstOrDefault()?.SetAttributeValue("value", value.SLength.Value);
-            // This write happens only if the file already contains a DieMute element. The
-            // null-conditional call silently skips it otherwise, which is always the case for a
-            // freshly built template.
-            doc.Descendants("DieMute").FirstOrDefault()?.SetAttributeValue("value", value.ShiftPoint.Value);
+            // If the file has no DieMute element, as with a freshly built template, one is added
+            // under the first ToolDefinition before the value is written.
+            XElement dieMute = doc.Descendants("DieMute").FirstOrDefault();
+            if (dieMute == null)
+            {
+                dieMute = new XElement("DieMute");
+                doc.Descendants("ToolDefinition").FirstOrDefault()?.Add(dieMute);
+            }
+            dieMute.SetAttributeValue("value", value.ShiftPoint.Value);
             // This is the first ToolName in document order. The template has only one, under
             // ToolDefinition.
             doc.Descendants("ToolName").FirstOrDefault()?.SetAttributeValue("value", value.DownMoudleName);
@@ -385,10 +391,10 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
             moudle.DownMoudleName = doc.Descendants("ToolName")?.FirstOrDefault()
                                        ?.Attribute("value")?.Value;
             // A file without ToolHeight gives a height of 0 rather than an error.
-            moudle.Height.Value = Convert.ToDouble(doc.Descendants("ToolHeight")?.FirstOrDefault()?.Attribute("value")?.Value);
+            moudle.Height.Value = Convert.ToDouble(doc.Descendants("ToolHeight")?.FirstOrDefault()?.Attribute("value")?.Value, CultureInfo.InvariantCulture);
             // VOpening is not part of the template Export builds. Files created from it load with
             // a V opening of 0.
-            moudle.VLength.Value = Convert.ToDouble(doc.Descendants("VOpening")?.FirstOrDefault()?.Attribute("value")?.Value);
+            moudle.VLength.Value = Convert.ToDouble(doc.Descendants("VOpening")?.FirstOrDefault()?.Attribute("value")?.Value, CultureInfo.InvariantCulture);
             moudle.ImageStr = doc.Descendants("ToolImage")?.FirstOrDefault()
                                         ?.Attribute("value")?.Value;
 
@@ -414,16 +420,15 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
             moudle.DateTimeCreated = Convert.ToDateTime(doc.Descendants("DateTimeCreated")?.FirstOrDefault()?.Attribute("value")?.Value);
 
             // 解析半径值
-            moudle.Ra.Value = Convert.ToDouble(doc.Descendants("ToolRadius")?.FirstOrDefault()?.Attribute("value")?.Value);
+            moudle.Ra.Value = Convert.ToDouble(doc.Descendants("ToolRadius")?.FirstOrDefault()?.Attribute("value")?.Value, CultureInfo.InvariantCulture);
 
             // 解析角度值
-            moudle.Angle.Value = Convert.ToDouble(doc.Descendants("ToolAngle")?.FirstOrDefault()?.Attribute("value")?.Value);
+            moudle.Angle.Value = Convert.ToDouble(doc.Descendants("ToolAngle")?.FirstOrDefault()?.Attribute("value")?.Value, CultureInfo.InvariantCulture);
             // XSafe is where Export stores SLength, so the two stay paired. XSafeOffset and
             // XSafeTurened are neither read nor written.
-            moudle.SLength.Value = Convert.ToDouble(doc.Descendants("XSafe")?.FirstOrDefault()?.Attribute("value")?.Value);
-            // DieMute exists only if the file was created elsewhere with it. Otherwise ShiftPoint
-            // loads as 0.
-            moudle.ShiftPoint.Value = Convert.ToDouble(doc.Descendants("DieMute")?.FirstOrDefault()?.Attribute("value")?.Value);
+            moudle.SLength.Value = Convert.ToDouble(doc.Descendants("XSafe")?.FirstOrDefault()?.Attribute("value")?.Value, CultureInfo.InvariantCulture);
+            // A file without a DieMute element loads ShiftPoint as 0.
+            moudle.ShiftPoint.Value = Convert.ToDouble(doc.Descendants("DieMute")?.FirstOrDefault()?.Attribute("value")?.Value, CultureInfo.InvariantCulture);
 
             // The segment list is always replaced with a new collection, even when the file has no
             // segments.
@@ -470,7 +475,7 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
 
                 // For example, length "25", flags false/true and count "2" give a segment of 25,
                 // RIGHT_SEGMENT, 2.
-                MoudleSegment item = new MoudleSegment(Convert.ToDouble(length), type, Convert.ToInt32(count));
+                MoudleSegment item = new MoudleSegment(Convert.ToDouble(length, CultureInfo.InvariantCulture), type, Convert.ToInt32(count));
 
                 moudle.MoudleSegments.Add(item);
             }

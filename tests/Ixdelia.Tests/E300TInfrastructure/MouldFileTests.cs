@@ -58,6 +58,7 @@ namespace Ixdelia.Tests.E300TInfrastructure
             store.Suffix = "dld";
             var die = new DownMoudle { DownMoudleName = "D12", DateTimeCreated = new DateTime(2023, 1, 2, 3, 4, 5), MoudleSegments = Segments() };
             die.SLength.Value = 6.5;
+            die.ShiftPoint.Value = 4.5;
             store.Save(die);
             E300TApp.WaitSaved(store, Path.Combine(app.Dir, "DownMoudles", "die.D12.dld"));
             store.Dispose();
@@ -68,6 +69,7 @@ namespace Ixdelia.Tests.E300TInfrastructure
             Assert.Equal("die.D12", back.Name);
             Assert.Equal(die.DateTimeCreated, back.DateTimeCreated);
             Assert.Equal(6.5, back.SLength.Value);
+            Assert.Equal(4.5, back.ShiftPoint.Value);
             AssertSegments(back.MoudleSegments);
             read.Dispose();
         }
