@@ -52,6 +52,7 @@ public class FileManagerBase<T> : IFileManager<T>
             {
                 //删除对应的主文件
                 File.Delete(fileInfo.FullName);
+                isDeleted = true;
                 //删除对应的备份文件
                 var backupFile = $"{fileInfo.FullName}.bak";
                 if (File.Exists(backupFile))
@@ -139,7 +140,7 @@ public class FileManagerBase<T> : IFileManager<T>
         try
         {
             var newFileFullname = backPath.Replace(".bak", "");
-            File.Copy(backPath, newFileFullname);
+            File.Copy(backPath, newFileFullname, true);
             File.SetAttributes(newFileFullname, File.GetAttributes(newFileFullname) & ~FileAttributes.Hidden);
             // 将文件转化为对应的类
             t = _stream.Import(new FileInfo(newFileFullname));
@@ -206,7 +207,15 @@ public class FileManagerBase<T> : IFileManager<T>
         var files = directoryInfo.GetFiles($"*.{Suffix}");
         for (var i = 0; i < files.Length; i++)
         {
-            var t = LoadFile(files[i]);
+            T t;
+            try
+            {
+                t = LoadFile(files[i]);
+            }
+            catch (Exception)
+            {
+                continue;
+            }
             if (t is not null)
             {
                 if (t.DateTimeCreated == DateTime.MinValue)
