@@ -96,29 +96,35 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
 
             if (collection == null) { return; }
 
-            List<T> deletes = new();
-            foreach (var item in collection)
+            lock (_lock)
             {
-                if (_memoryCache.Exists(s => s.Name == item.Name))
+                List<T> deletes = new();
+                foreach (var item in collection)
                 {
-                    deletes.Add(_memoryCache.First(s => s.Name == item.Name));
+                    if (_memoryCache.Exists(s => s.Name == item.Name))
+                    {
+                        deletes.Add(_memoryCache.First(s => s.Name == item.Name));
+                    }
                 }
-            }
-            foreach (var item in deletes)
-            {
-                _memoryCache.Remove(item);
-            }
+                foreach (var item in deletes)
+                {
+                    _memoryCache.Remove(item);
+                }
 
-            _memoryCache.AddRange(collection);
-            collection.ForEach(s => _saveCache.Enqueue(new System.Tuple<T, OperationType>(s, OperationType.Add)));
+                _memoryCache.AddRange(collection);
+                collection.ForEach(s => _saveCache.Enqueue(new System.Tuple<T, OperationType>(s, OperationType.Add)));
+            }
         }
 
         public void Save(T t)
         {
-            _memoryCache.Remove(s => s.Equal(t));
-            _memoryCache.Add(t);
+            lock (_lock)
+            {
+                _memoryCache.Remove(s => s.Equal(t));
+                _memoryCache.Add(t);
 
-            _saveCache.Enqueue(new System.Tuple<T, OperationType>(t, OperationType.Add));
+                _saveCache.Enqueue(new System.Tuple<T, OperationType>(t, OperationType.Add));
+            }
         }
 
         public bool Exsit(T t)
@@ -159,8 +165,8 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
                     }
                     return lst.Where(s => condition(s)).ToList();                    
                 }                                
+                return _memoryCache.Where(s => condition(s)).ToList();
             }
-            return _memoryCache.Where(s => condition(s)).ToList();
         }
 
         public void Dispose()
@@ -202,7 +208,10 @@ namespace Ixdelia.BendMaster.Infrastructure.FileManager
 
         public void RefreshMemoryCache()
         {
-            _memoryCache?.Clear();
+            lock (_lock)
+            {
+                _memoryCache?.Clear();
+            }
         }
 
         public int GetSaveCacheCount()

@@ -99,20 +99,23 @@ public class MemoryFileManager<T> : IFileManager<T>, IDisposable where T : IEqua
     {
         /*Copy 值拷贝，避免继续保持相同的引用，影响储存方式*/
         collection = JsonConvert.DeserializeObject<List<T>>(JsonConvert.SerializeObject(collection));
-        var temp = new List<T>();
-        foreach (var item in collection)
+        lock (_lock)
         {
-            if (_memoryCache.Exists(s => s.Name == item.Name))
+            var temp = new List<T>();
+            foreach (var item in collection)
             {
-                temp.Add(_memoryCache.First(s => s.Name == item.Name));
+                if (_memoryCache.Exists(s => s.Name == item.Name))
+                {
+                    temp.Add(_memoryCache.First(s => s.Name == item.Name));
+                }
             }
+            foreach (var item in temp)
+            {
+                _memoryCache.Remove(item);//先删除原来的
+            }
+            _memoryCache.AddRange(collection);    //从内存中删除之前的值 为了是当前要保存的值排在后边
+            collection.ForEach(s => _saveCache.Enqueue(new Tuple<T, OperationType>(s, OperationType.Add)));
         }
-        foreach (var item in temp)
-        {
-            _memoryCache.Remove(item);//先删除原来的
-        }
-        _memoryCache.AddRange(collection);    //从内存中删除之前的值 为了是当前要保存的值排在后边
-        collection.ForEach(s => _saveCache.Enqueue(new Tuple<T, OperationType>(s, OperationType.Add)));
     }
 
     /// <summary>
@@ -121,9 +124,12 @@ public class MemoryFileManager<T> : IFileManager<T>, IDisposable where T : IEqua
     /// <param name="t"></param>
     public void Save(T t)
     {
-        _memoryCache.Remove(s => s.Equal(t));    //从内存中删除之前的值 为了是当前要保存的值排在后边
-        _memoryCache.Add(t);
-        _saveCache.Enqueue(new Tuple<T, OperationType>(t, OperationType.Add));
+        lock (_lock)
+        {
+            _memoryCache.Remove(s => s.Equal(t));    //从内存中删除之前的值 为了是当前要保存的值排在后边
+            _memoryCache.Add(t);
+            _saveCache.Enqueue(new Tuple<T, OperationType>(t, OperationType.Add));
+        }
     }
 
     /// <summary>
@@ -171,9 +177,8 @@ public class MemoryFileManager<T> : IFileManager<T>, IDisposable where T : IEqua
                 }
                 return temp.Where(s => condition.Invoke(s)).ToList();
             }
+            return _memoryCache.Where(s => condition.Invoke(s)).ToList();
         }
-
-        return _memoryCache.Where(s => condition.Invoke(s)).ToList();
     }
 
     public void Dispose()
@@ -218,7 +223,10 @@ public class MemoryFileManager<T> : IFileManager<T>, IDisposable where T : IEqua
 
     public void RefreshMemoryCache()
     {
-        _memoryCache?.Clear();
+        lock (_lock)
+        {
+            _memoryCache?.Clear();
+        }
     }
 
     /// <summary>
