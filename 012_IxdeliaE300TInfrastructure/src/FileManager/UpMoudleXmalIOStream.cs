@@ -4,6 +4,7 @@ using Ixdelia.E300T.Infrastructure.Models;
 
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -277,7 +278,7 @@ namespace Ixdelia.E300T.Infrastructure.FileManager
             XDocument xmlDocument = XDocument.Load(path.FullName);
             UpMoudle model = new UpMoudle();
             model.UpMoudleName = xmlDocument.Descendants("ToolName").FirstOrDefault()?.Attribute("value").Value;
-            model.Height.Value = Convert.ToDouble(xmlDocument.Descendants("ToolHeight").FirstOrDefault()?.Attribute("value").Value);
+            model.Height.Value = Convert.ToDouble(xmlDocument.Descendants("ToolHeight").FirstOrDefault()?.Attribute("value").Value, CultureInfo.InvariantCulture);
             model.ImageStr = xmlDocument.Descendants("ToolImage").FirstOrDefault()?.Attribute("value").Value;
             string moduleType = xmlDocument.Descendants("ToolTemplate").FirstOrDefault()?.Attribute("value").Value;
             // Any other template name, such as the default template's "VDieTemplate", leaves
@@ -301,8 +302,8 @@ namespace Ixdelia.E300T.Infrastructure.FileManager
             model.DateTimeCreated = Convert.ToDateTime(xmlDocument.Descendants("DateTimeCreated").FirstOrDefault()?.Attribute("value").Value);
             // Only the first ToolRadius and ToolAngle in the document are read, even if several
             // feature parts are present.
-            model.Ra.Value = Convert.ToDouble(xmlDocument.Descendants("ToolRadius").FirstOrDefault()?.Attribute("value").Value);
-            model.Angle.Value = Convert.ToDouble(xmlDocument.Descendants("ToolAngle").FirstOrDefault()?.Attribute("value").Value);
+            model.Ra.Value = Convert.ToDouble(xmlDocument.Descendants("ToolRadius").FirstOrDefault()?.Attribute("value").Value, CultureInfo.InvariantCulture);
+            model.Angle.Value = Convert.ToDouble(xmlDocument.Descendants("ToolAngle").FirstOrDefault()?.Attribute("value").Value, CultureInfo.InvariantCulture);
             model.MoudleSegments = new ObservableCollection<MoudleSegment>();
             // Matches Segment elements at any depth. Elements spelled "Segement" are not read.
             var segmentData = xmlDocument.Descendants("Segment");
@@ -334,7 +335,7 @@ namespace Ixdelia.E300T.Infrastructure.FileManager
                 string count = data.Element("NrOfSegments")?.Attribute("value").Value;
                 // A missing length or count becomes 0 through Convert. Non-numeric text throws
                 // FormatException.
-                MoudleSegment segment = new MoudleSegment(Convert.ToDouble(length), type, Convert.ToInt32(count));
+                MoudleSegment segment = new MoudleSegment(Convert.ToDouble(length, CultureInfo.InvariantCulture), type, Convert.ToInt32(count));
                 model.MoudleSegments.Add(segment);
             }
             return model;
