@@ -178,9 +178,10 @@ namespace Ixdelia.E300T.Infrastructure.Models
                 IntPtr pModuleTemp = new IntPtr(bendData.sheetMetalInfo.ToInt64() + i * Marshal.SizeOf(typeof(SheetMetalInfo)));
                 // Convert unmanaged memory to managed data. 
                 temp.sheetMetalInfo[i] = (SheetMetalInfo)Marshal.PtrToStructure(pModuleTemp, typeof(SheetMetalInfo));
-                // Reinterprets the ANSI-decoded name's bytes as UTF-8 so names written in UTF-8 by
+                // Reads the name's native bytes directly as UTF-8 so names written in UTF-8 by
                 // the native side read correctly.
-                temp.sheetMetalInfo[i].WorkName = Encoding.UTF8.GetString(Encoding.Default.GetBytes(temp.sheetMetalInfo[i].WorkName));
+                IntPtr pWorkName = Marshal.ReadIntPtr(pModuleTemp, Marshal.OffsetOf(typeof(SheetMetalInfo), "WorkName").ToInt32());
+                temp.sheetMetalInfo[i].WorkName = Marshal.PtrToStringUTF8(pWorkName);
 
             }
 
