@@ -47,12 +47,20 @@ namespace Ixdelia.E300T.Infrastructure.Models
                     // file never replaces a good backup.
                     _innerList = _stream.Import(new FileInfo(_path));
 
-                    string bakPath = _path + ".bak";
-                    if (File.Exists(bakPath)) File.Delete(bakPath);
-                    File.Copy(_path, bakPath);
-                    // The copy is hidden so operators browsing the folder do not edit or delete it
-                    // by mistake.
-                    File.SetAttributes(bakPath, File.GetAttributes(bakPath) | FileAttributes.Hidden);
+                    try
+                    {
+                        string bakPath = _path + ".bak";
+                        if (File.Exists(bakPath)) File.Delete(bakPath);
+                        File.Copy(_path, bakPath);
+                        // The copy is hidden so operators browsing the folder do not edit or delete it
+                        // by mistake.
+                        File.SetAttributes(bakPath, File.GetAttributes(bakPath) | FileAttributes.Hidden);
+                    }
+                    catch (Exception)
+                    {
+                        // The main file has already parsed; a failed backup refresh must not trigger
+                        // the fallback, which would replace the good main file.
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -70,8 +78,8 @@ namespace Ixdelia.E300T.Infrastructure.Models
             try
             {
                 // Deleting first lets Copy succeed, because File.Copy without overwrite throws
-                // when the target exists.
-                File.Delete(_path);
+                // when the target exists. The main file is kept when there is no backup to restore.
+                if (File.Exists(_path + ".bak")) File.Delete(_path);
                 File.Copy(_path + ".bak", _path);
                 // Clears the hidden flag inherited from the backup so the restored main file is
                 // visible again.
