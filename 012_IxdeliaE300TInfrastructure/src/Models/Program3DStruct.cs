@@ -340,7 +340,7 @@ namespace Ixdelia.E300T.Infrastructure.Models {
                         s_pos = toolStationAarray[i].dieConfig.s_pos,
                         segmentSize = toolStationAarray[i].dieConfig.segmentSize
                     },
-                    toolStationID = toolStationArray.Count()
+                    toolStationID = toolStationAarray[i].toolStationID
                 };
                 IntPtr punchSegmentPtr = Marshal.AllocHGlobal(sizeof(float) * toolStationAarray[i].punchConfig.segmentSize);
                 // segmentSize must not exceed the length of s_segments, otherwise Copy throws; a
