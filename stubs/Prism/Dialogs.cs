@@ -66,7 +66,7 @@ namespace Prism.Services.Dialogs
 {
     using Prism.Common;
 
-    public enum ButtonResult { OK = 1, Cancel = 2, Yes = 6, No = 7 }
+    public enum ButtonResult { OK = 1, Cancel = 2, Abort = 3, Yes = 6, No = 7 }
 
     public interface IDialogParameters
     {
@@ -153,7 +153,7 @@ namespace Prism.Dialogs
 {
     using Prism.Common;
 
-    public enum ButtonResult { None = 0, OK = 1, Cancel = 2, Yes = 6, No = 7 }
+    public enum ButtonResult { None = 0, OK = 1, Cancel = 2, Abort = 3, Yes = 6, No = 7 }
 
     public interface IDialogParameters
     {

@@ -120,10 +120,11 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
         }
 
         /// <summary>
-        /// Failures during copying are swallowed and the dialog still closes with OK.
+        /// A failure during copying ends the copy and the dialog closes with Abort.
         /// </summary>
         private void Confirm_Click()
         {
+            var result = ButtonResult.OK;
             switch (IOType)
             {
                 case IOType.Import:
@@ -135,6 +136,7 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
                     }
                     catch (Exception)
                     {
+                        result = ButtonResult.Abort;
                     }
                     break;
                 case IOType.Export:
@@ -146,10 +148,11 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
                     }
                     catch (Exception)
                     {
+                        result = ButtonResult.Abort;
                     }
                     break;
             }
-            RequestClose.Invoke(new DialogResult(ButtonResult.OK));
+            RequestClose.Invoke(new DialogResult(result));
         }
         /// <summary>
         /// 抛出文件重复事件
@@ -262,8 +265,8 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
                     {
                         /* 重复了 */
                         var filetypeResult = repeatHanlder.Invoke(item);
-                        action(item, filetypeResult.HandlerType);
-                        if (filetypeResult.Remember)
+                        action(item, filetypeResult?.HandlerType ?? FileRepeatHandleType.NoCopy);
+                        if (filetypeResult != null && filetypeResult.Remember)
                         {
                             _repeatHandleType = filetypeResult.HandlerType;
                         }
@@ -372,9 +375,11 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
                 }
                 else
                 {
-                    // Empty strings pass the digit test and reach int.Parse, as do digit runs too
-                    // long for an int.
-                    return int.Parse(x) - int.Parse(y);
+                    // Without leading zeros, a longer digit string is the larger number; equal
+                    // lengths compare ordinally, so no value range limit applies.
+                    string tx = x.TrimStart('0'), ty = y.TrimStart('0');
+                    if (tx.Length != ty.Length) return tx.Length.CompareTo(ty.Length);
+                    return string.CompareOrdinal(tx, ty);
                 }
             }
         }

@@ -120,17 +120,19 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
         }
         private void Confirm_Click()
         {
+            var result = ButtonResult.OK;
             switch (IOType)
             {
                 case IOType.Export:
                     try
                     {
                         // Only entities whose name matches a selected row are copied; any
-                        // exception ends the copy silently and the dialog still closes with OK.
+                        // exception ends the copy and the dialog closes with Abort.
                         CopyDirectoryFile(programFile, usbFile, s => ShowList.Any(a => a.IsSelected && a.Name == s.Name), RaiseUpFileRepeatWindow);
                     }
                     catch (Exception)
                     {
+                        result = ButtonResult.Abort;
                     }
                     break;
                 case IOType.Import:
@@ -140,12 +142,13 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
                     }
                     catch (Exception)
                     {
+                        result = ButtonResult.Abort;
                     }
                     break;
             }
-            // Reached even after a cancel request or an exception, so the caller cannot tell a
-            // full copy from a partial one by the result.
-            RequestClose.Invoke(new DialogResult(ButtonResult.OK));
+            // Reached even after a cancel request, so the caller cannot tell a full copy from a
+            // cancelled one by the result.
+            RequestClose.Invoke(new DialogResult(result));
         }
 
         /// <summary>
@@ -166,8 +169,8 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
             dialogService.ShowDialog("FileRepeatAware", passPara, arg =>
                                                                  {
                                                                      // Closing the duplicate dialog any way other than OK
-                                                                     // returns null, and the copy loop then throws on its
-                                                                     // HandlerType.
+                                                                     // returns null, and the copy loop then skips that
+                                                                     // file.
                                                                      if (arg.Result == ButtonResult.OK)
                                                                          passInfo = arg.Parameters.GetValue<WrapContent>("PassInfo");
                                                                  });
@@ -267,8 +270,8 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
                     if (_repeatHandleType == FileRepeatHandleType.None || _repeatHandleType == FileRepeatHandleType.Rename)
                     {
                         var passInfo = repeatHanlder(t);
-                        register(t, passInfo.HandlerType);
-                        if (passInfo.Remember)
+                        register(t, passInfo?.HandlerType ?? FileRepeatHandleType.NoCopy);
+                        if (passInfo != null && passInfo.Remember)
                             _repeatHandleType = passInfo.HandlerType;
                     }
                     else
@@ -371,9 +374,11 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
                     //直接利用ascii排序
                     return string.CompareOrdinal(x, y);
                 }
-                // int.Parse throws for all-digit names beyond int range, and the subtraction can
-                // overflow for very large values.
-                return int.Parse(x) - int.Parse(y);
+                // Without leading zeros, a longer digit string is the larger number; equal lengths
+                // compare ordinally, so no value range limit applies.
+                string tx = x.TrimStart('0'), ty = y.TrimStart('0');
+                if (tx.Length != ty.Length) return tx.Length.CompareTo(ty.Length);
+                return string.CompareOrdinal(tx, ty);
             }
         }
         public bool CanCloseDialog()
@@ -407,8 +412,6 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
                                                       RequestClose.Invoke(new DialogResult(ButtonResult.Cancel));
                                                   }
             );
-            // This runs after the dispatched close, so the close is requested twice.
-            RequestClose.Invoke(new DialogResult(ButtonResult.Cancel));
         }
         private void ProductInfo_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
