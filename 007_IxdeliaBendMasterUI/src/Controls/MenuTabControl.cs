@@ -27,8 +27,8 @@ namespace Ixdelia.BendMaster.UI.Controls
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            // Item count is read once here, so tabs added after the template is applied are left
-            // out of the restyling loop below.
+            // Item count is read here and again on every style update, so tabs added after the
+            // template is applied are restyled too.
             counts = Items.Count;
             this.SelectionChanged += MenuTabControl_SelectionChanged;
             UpdateStyle();
@@ -42,9 +42,10 @@ namespace Ixdelia.BendMaster.UI.Controls
         private void UpdateStyle()
         {
             int index = this.SelectedIndex;
-            // Assumes every item is a MenuTabItem and that something is selected; a null
-            // SelectedItem or a plain TabItem would fail here or in the casts below.
-            Panel.SetZIndex(this.SelectedItem as MenuTabItem, maxItem + 3);
+            counts = Items.Count;
+            // Assumes every item is a MenuTabItem; a plain TabItem would fail in the casts below.
+            if (this.SelectedItem is MenuTabItem selected)
+                Panel.SetZIndex(selected, maxItem + 3);
             // Tabs before the selection are marked previous and raised left to right, so each one
             // overlaps the one before it.
             for (int i = 0; i < index; i++)

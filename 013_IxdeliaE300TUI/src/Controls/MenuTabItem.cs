@@ -15,8 +15,8 @@ public class MenuTabControl : TabControl
     public override void OnApplyTemplate()
     {
         base.OnApplyTemplate();
-        // The item count is read once, when the template is applied. Tabs added or removed later
-        // are not re-ranked by the second loop until the template is applied again.
+        // The item count is read here and read again on every style update, so tabs added or
+        // removed later are re-ranked by the second loop.
         counts = Items.Count;
         this.SelectionChanged += MenuTabControl_SelectionChanged;
         UpdateStyle();
@@ -34,8 +34,10 @@ public class MenuTabControl : TabControl
     private void UpdateStyle()
     {
         var currentIndex = SelectedIndex;
+        counts = Items.Count;
         
-        Panel.SetZIndex(SelectedItem as MenuTabItem, maxItem + 3);
+        if (SelectedItem is MenuTabItem selected)
+            Panel.SetZIndex(selected, maxItem + 3);
 
         // With no selection (SelectedIndex -1) this loop is skipped, and every tab is handled by
         // the following loop.
