@@ -14,6 +14,9 @@ namespace Ixdelia.E300T.UI.Controls
             DependencyProperty.Register("IsEvenlyDistributed", typeof(bool), typeof(VerticalUniformGrid),
                 new PropertyMetadata(false));
 
+        private int _rows;
+        private int _columns;
+
         /// <summary>
         /// When true, children are spread so column counts differ by at most one; when false, each
         /// column is filled to Rows before the next starts.
@@ -29,13 +32,21 @@ namespace Ixdelia.E300T.UI.Controls
             UpdateComputedValues();
             // Each child is offered one cell: for a 300x200 constraint with 3 columns and 2 rows,
             // that is 100x100.
-            var childConstraint = new Size(constraint.Width / Columns, constraint.Height / Rows);
+            var childConstraint = new Size(constraint.Width / _columns, constraint.Height / _rows);
+            var maxWidth = 0.0;
+            var maxHeight = 0.0;
 
-            foreach (UIElement child in InternalChildren) child.Measure(childConstraint);
+            foreach (UIElement child in InternalChildren)
+            {
+                child.Measure(childConstraint);
+                maxWidth = System.Math.Max(maxWidth, child.DesiredSize.Width);
+                maxHeight = System.Math.Max(maxHeight, child.DesiredSize.Height);
+            }
 
-            // Takes the whole constraint, so an infinite constraint from a scrolling parent is
-            // returned unchanged.
-            return constraint;
+            // Takes the whole constraint; an infinite dimension from a scrolling parent is sized
+            // from the largest child instead.
+            return new Size(double.IsInfinity(constraint.Width) ? maxWidth * _columns : constraint.Width,
+                double.IsInfinity(constraint.Height) ? maxHeight * _rows : constraint.Height);
         }
 
         protected override Size ArrangeOverride(Size arrangeSize)
@@ -44,11 +55,11 @@ namespace Ixdelia.E300T.UI.Controls
 
             // The variable names are swapped: "height" holds the cell width and "width" the cell
             // height, and both are used consistently below.
-            var height = arrangeSize.Width / Columns;
-            var width = arrangeSize.Height / Rows;
+            var height = arrangeSize.Width / _columns;
+            var width = arrangeSize.Height / _rows;
 
-            var rows = Rows;
-            var columns = Columns;
+            var rows = _rows;
+            var columns = _columns;
 
             var visibleChildren = InternalChildren.Cast<UIElement>().Where(c => c.Visibility != Visibility.Collapsed)
                 .ToList();
@@ -106,11 +117,18 @@ namespace Ixdelia.E300T.UI.Controls
             var childCount = InternalChildren.Count;
 
             // Only when Rows or Columns is unset; 5 children give 3 columns and 2 rows. The values
-            // are written back, so later calls keep them even if the child count changes.
-            if (Rows == 0 || Columns == 0)
+            // are recomputed on each call, so they follow the child count.
+            _rows = Rows;
+            _columns = Columns;
+            if (_rows == 0 || _columns == 0)
             {
-                Columns = (int)System.Math.Ceiling(System.Math.Sqrt(childCount));
-                Rows = (int)System.Math.Ceiling((double)childCount / Columns);
+                if (_columns == 0)
+                    _columns = _rows == 0
+                        ? (int)System.Math.Ceiling(System.Math.Sqrt(childCount))
+                        : (int)System.Math.Ceiling((double)childCount / _rows);
+                _columns = System.Math.Max(1, _columns);
+                if (_rows == 0)
+                    _rows = System.Math.Max(1, (int)System.Math.Ceiling((double)childCount / _columns));
             }
         }
     }
