@@ -210,5 +210,6 @@ public class MonitorParameterViewModel : ViewModelBase, IDialogAware
                 Title = TranslationManager.GetTranslation("AddVirtualAnalog");
                 break;
         }
+        OutputTypeVisibility = (Title.Contains("物理模拟量")|| Title.Contains("PhysicalAnalog"))?Visibility.Collapsed:Visibility.Visible;
     }
 }
