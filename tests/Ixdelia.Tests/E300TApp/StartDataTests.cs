@@ -24,9 +24,9 @@ namespace Ixdelia.Tests.E300TApp
         static ParameterManager ShippedParameters()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "005_E300T", "Parameter.pa"))) dir = dir.Parent;
+            while (!File.Exists(Path.Combine(dir.FullName, "E300T", "Parameter.pa"))) dir = dir.Parent;
             var copy = Path.Combine(NewFolder(), "Parameter.pa");
-            File.Copy(Path.Combine(dir.FullName, "005_E300T", "Parameter.pa"), copy);
+            File.Copy(Path.Combine(dir.FullName, "E300T", "Parameter.pa"), copy);
             var manager = ParameterManager.CreateJsonAESParameterManager(copy);
             manager.Import();
             return manager;

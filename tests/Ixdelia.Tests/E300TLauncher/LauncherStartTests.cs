@@ -18,8 +18,8 @@ namespace Ixdelia.Tests.E300TLauncher
         public void StartupUriFindsTheBuiltLauncherWindow()
         {
             var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "016_E300TLauncher", "src", "App.xaml"))) dir = dir.Parent;
-            var startupUri = XDocument.Load(Path.Combine(dir.FullName, "016_E300TLauncher", "src", "App.xaml")).Root.Attribute("StartupUri").Value;
+            while (!File.Exists(Path.Combine(dir.FullName, "E300TLauncher", "src", "App.xaml"))) dir = dir.Parent;
+            var startupUri = XDocument.Load(Path.Combine(dir.FullName, "E300TLauncher", "src", "App.xaml")).Root.Attribute("StartupUri").Value;
 
             using var resources = new ResourceReader(Assembly.Load("E300TLauncher").GetManifestResourceStream("E300TLauncher.g.resources"));
             var names = resources.Cast<DictionaryEntry>().Select(e => (string)e.Key).ToList();
