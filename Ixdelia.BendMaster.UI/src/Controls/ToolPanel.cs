@@ -437,7 +437,6 @@ namespace Ixdelia.BendMaster.UI.Controls
                                 }
                                 else
                                 {
-                                    Math.Round((moveMin * scale_x) / scale_x,2);
                                     // Past the left limit the tool is pinned to moveMin, so
                                     // changeValue lands it exactly on the neighbour's edge.
                                     changeValue = moveMin - moveTool.ToolData!.Location;
@@ -457,7 +456,6 @@ namespace Ixdelia.BendMaster.UI.Controls
                                 }
                                 else
                                 {
-                                    Math.Round((moveMax * scale_x - moveTool.Width) / scale_x, 2);
                                     // Pins the tool's right edge to moveMax: the new Location is
                                     // moveMax minus Length.
                                     changeValue = moveMax - moveTool.ToolData!.Length - moveTool.ToolData.Location;
@@ -490,7 +488,6 @@ namespace Ixdelia.BendMaster.UI.Controls
                                 }
                                 else
                                 {
-                                    Math.Round((moveMin * scale_x) / scale_x, 2);
                                     changeValue = moveMin - moveTool.ToolData!.Location;
                                     startPoint = movePoint;
                                 }
@@ -504,7 +501,6 @@ namespace Ixdelia.BendMaster.UI.Controls
                                 }
                                 else
                                 {
-                                    Math.Round((moveMax * scale_x - moveTool.Width) / scale_x, 2);
                                     changeValue = this.moveMax - this.moveTool.ToolData!.Length - moveTool.ToolData.Location;
                                     startPoint = movePoint;
                                 }
@@ -522,10 +518,10 @@ namespace Ixdelia.BendMaster.UI.Controls
                                 // Snapping compares left edges in pixels; an opposite-type tool
                                 // whose left edge is within 30 px becomes the snap partner and the
                                 // first match wins.
-                                double poorValue = Math.Abs(tool.Margin.Left-moveTool.Margin.Left);
+                                double distance = Math.Abs(tool.Margin.Left-moveTool.Margin.Left);
                                 // Tools of the same type never pair, so a tool is aligned only
                                 // with the opposite row.
-                                if(tool.ToolData.Type != moveTool.ToolData.Type && poorValue < 30)
+                                if(tool.ToolData.Type != moveTool.ToolData.Type && distance < 30)
                                 {
                                     moveTool.AdsorptionState = true;
                                     pairTool = tool;
@@ -560,7 +556,7 @@ namespace Ixdelia.BendMaster.UI.Controls
 
                 // Offset in machine units between the dragged tool and its snap partner;
                 // subtracting it from every moved model lines up the left edges.
-                double poor =  moveTool.ToolData!.Location - pairTool.ToolData!.Location;
+                double distanceChange =  moveTool.ToolData!.Location - pairTool.ToolData!.Location;
                 List<double> data = new List<double>() { 0, MachineWidth };
                 switch (this.CurrentMode)
                 {
@@ -587,7 +583,7 @@ namespace Ixdelia.BendMaster.UI.Controls
                             // dropped by clearing moveTool.
                             foreach (var value in data)
                             {
-                                if (value > SelectedToolInList!.Location - poor && value < SelectedToolInList.End - poor)
+                                if (value > SelectedToolInList!.Location - distanceChange && value < SelectedToolInList.End - distanceChange)
                                 {
                                     this.pairTool = null;
                                     moveTool.AdsorptionState = false;
@@ -598,7 +594,7 @@ namespace Ixdelia.BendMaster.UI.Controls
 
                             // A snap that would push the block's start outside 0 to MachineWidth
                             // is dropped as well.
-                            if(moveTool != null && (SelectedToolInList!.Location - poor < 0 || SelectedToolInList.Location - poor > MachineWidth))
+                            if(moveTool != null && (SelectedToolInList!.Location - distanceChange < 0 || SelectedToolInList.Location - distanceChange > MachineWidth))
                             {
                                 this.pairTool = null;
                                 moveTool.AdsorptionState = false;
@@ -616,10 +612,10 @@ namespace Ixdelia.BendMaster.UI.Controls
                     moveTool.Margin = new Thickness(pairTool.Margin.Left, 0, 0, 0);
                     foreach (var tool in this.moveToolModelList!)
                     {
-                        tool.Location -= poor;
+                        tool.Location -= distanceChange;
                     }
-                    this.SelectedToolInList!.Location -= poor;
-                    this.toolModel.Location = this.toolModel.Location = this.CurrentMode == EditMode.Block ? SelectedToolInList.Location : this.toolModel.Location;
+                    this.SelectedToolInList!.Location -= distanceChange;
+                    this.toolModel.Location = this.CurrentMode == EditMode.Block ? SelectedToolInList.Location : this.toolModel.Location;
                     moveTool.AdsorptionState = false;
                     this.moveTool = null;
                     this.pairTool = null;
@@ -629,7 +625,7 @@ namespace Ixdelia.BendMaster.UI.Controls
             {
                 // In block mode the saved segment's Location follows the block; in single mode it
                 // is left unchanged.
-                this.toolModel.Location = this.toolModel.Location = this.CurrentMode == EditMode.Block ? SelectedToolInList!.Location : this.toolModel.Location;
+                this.toolModel.Location = this.CurrentMode == EditMode.Block ? SelectedToolInList!.Location : this.toolModel.Location;
                 this.IsMoudlePropertiesModified = true;
                 isMoved = false;
             }

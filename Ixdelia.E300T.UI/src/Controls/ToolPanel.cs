@@ -337,7 +337,6 @@ namespace Ixdelia.E300T.UI.Controls
                             }
                             else
                             {
-                                var modelRefenenceNewLocationMin = Math.Round((moveMin * scale_x) / scale_x, 2);
                                 move = moveMin - moveTool.ToolData.Location;
                                 startPoint = currentPoint;
                             }
@@ -356,7 +355,6 @@ namespace Ixdelia.E300T.UI.Controls
                             }
                             else
                             {
-                                var modelRefenenceNewLocationMax = Math.Round((moveMax * scale_x - moveTool.Width) / scale_x, 2);
                                 move = moveMax - moveTool.ToolData.Length - moveTool.ToolData.Location;
                                 startPoint = currentPoint;
                             }
@@ -387,7 +385,6 @@ namespace Ixdelia.E300T.UI.Controls
                             }
                             else
                             {
-                                var modelRefenenceNewLocationMin = Math.Round((moveMin * scale_x) / scale_x, 2);
                                 move = moveMin - moveTool.ToolData.Location;
                                 startPoint = currentPoint;
                             }
@@ -403,7 +400,6 @@ namespace Ixdelia.E300T.UI.Controls
                             }
                             else
                             {
-                                var modelRefenenceNewLocationMax = Math.Round((moveMax * scale_x - moveTool.Width) / scale_x, 2);
                                 move = moveMax - moveTool.ToolData.Length - moveTool.ToolData.Location;
                                 startPoint = currentPoint;
                             }
@@ -508,7 +504,7 @@ namespace Ixdelia.E300T.UI.Controls
                     SelectedToolInList.Location = SelectedToolInList.Location - distanceChange;
                     // Only Block mode writes the snapped location to the saved entry. Single mode
                     // leaves it alone for the split and merge logic below.
-                    toolModel.Location = toolModel.Location = CurrentMode == EditMode.Block ? SelectedToolInList.Location : toolModel.Location;
+                    toolModel.Location = CurrentMode == EditMode.Block ? SelectedToolInList.Location : toolModel.Location;
                     moveTool.AdsorptionState = false;
                     moveTool = null;
                     pairTool = null;
