@@ -261,7 +261,7 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
                 if (destData.Exists((s) => s.Equal(item)))
                 {
                     /* 如果复制重复了 处理采取上一步选择一样操作 */
-                    if (_repeatHandleType == FileRepeatHandleType.None || _repeatHandleType == FileRepeatHandleType.None)
+                    if (_repeatHandleType == FileRepeatHandleType.None)
                     {
                         /* 重复了 */
                         var filetypeResult = repeatHanlder.Invoke(item);

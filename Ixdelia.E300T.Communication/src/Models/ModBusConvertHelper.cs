@@ -112,7 +112,7 @@ namespace Ixdelia.E300T.Communication.Models
         {
             // A null tag or null Value is rejected here. Types other than Int and Short fall
             // through and return null.
-            if (tag == null || tag.Value == null || tag.Value == null)
+            if (tag == null || tag.Value == null)
                 throw new ArgumentNullException("需要转换的测点对象或者值对象写入值为空");
             ushort[] values = null;
             byte[] bytesTemp = null;
