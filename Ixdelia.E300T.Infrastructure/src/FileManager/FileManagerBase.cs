@@ -114,8 +114,7 @@ public class FileManagerBase<T> : IFileManager<T>
         }
         catch (Exception)
         {
-            // A damaged file is dropped, so Import restores it from its .bak.
-            File.Delete(file.FullName);
+            // A damaged file is left in place; Import restores it from its .bak where there is one.
             return t;
         }
 
