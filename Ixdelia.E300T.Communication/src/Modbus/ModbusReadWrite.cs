@@ -127,10 +127,10 @@ namespace Ixdelia.E300T.Communication.Modbus
             while (true)
             {
                 // With more than 200 requests pending, all of them are dropped at once rather than
-                // served.
+                // served; each dropped caller is woken with 1.
                 if (_stack.Count > 200)
                 {
-                    _stack.Clear();
+                    while (_stack.TryPop(out var dropped)) { dropped.Item4.TrySetResult(1); dropped.Item3?.Set(); }
                 }
                 Tuple<ReadWriteType, object, ManualResetEvent, TaskCompletionSource<int>> parameters = null;
                 try
@@ -182,11 +182,10 @@ namespace Ixdelia.E300T.Communication.Modbus
                                 // that wakes from WaitOne can read Task.Result without blocking.
                                 parameters.Item4.SetResult(res);
                             }
-                            //处理完成后释放（跨线程）
+                            //处理完成后释放（跨线程）；the caller disposes the event after its wait
                             if (parameters.Item3!=null)
                             {
                                 parameters.Item3.Set();
-                                parameters.Item3.Dispose();
                             }
                         }
                     }
@@ -412,8 +411,8 @@ namespace Ixdelia.E300T.Communication.Modbus
                     State = CommunicationStatus.Closed;
                     Task.Run(() => ReConnect());
                     eventAggregator.GetEvent<IODisconenectEvent>().Publish(ex);
-                    return 1;
                 }
+                return 1;
             }
             catch (Exception ex)
             {
@@ -511,8 +510,8 @@ namespace Ixdelia.E300T.Communication.Modbus
                     State = CommunicationStatus.Closed;
                     Task.Run(() => ReConnect());
                     eventAggregator.GetEvent<IODisconenectEvent>().Publish(ex);
-                    return 1;
                 }
+                return 1;
             }
             catch (Exception ex)
             {
@@ -576,9 +575,8 @@ namespace Ixdelia.E300T.Communication.Modbus
                     State = CommunicationStatus.Closed;
                     Task.Run(() => ReConnect());
                     eventAggregator.GetEvent<IODisconenectEvent>().Publish(ex);
-
-                    return 1;
                 }
+                return 1;
             }
             catch (Exception ex)
             {
@@ -673,9 +671,8 @@ namespace Ixdelia.E300T.Communication.Modbus
                     State = CommunicationStatus.Closed;
                     Task.Run(() => ReConnect());
                     eventAggregator.GetEvent<IODisconenectEvent>().Publish(ex);
-
-                    return 1;
                 }
+                return 1;
             }
             catch (Exception ex)
             {
@@ -927,7 +924,7 @@ namespace Ixdelia.E300T.Communication.Modbus
         public void DisConnect()
         {
             // Disconnect(true) lets the socket be reused; the Closed state then makes every read
-            // and write return 1 at once.
+            // and write return 1 at once, and the link monitor leaves a closed link closed.
             tcpClient?.Client.Disconnect(true);
             State = CommunicationStatus.Closed;
         }
@@ -939,7 +936,7 @@ namespace Ixdelia.E300T.Communication.Modbus
         }
         /// <summary>
         /// Checks the link once a second for the life of the process, publishing ReConnectEvent
-        /// when the socket comes back and reconnecting when it is gone.
+        /// when the socket comes back and reconnecting when it is gone, unless DisConnect closed it.
         /// </summary>
         private void StartMonitor()
         {
@@ -950,7 +947,7 @@ namespace Ixdelia.E300T.Communication.Modbus
                     State = CommunicationStatus.Connected;
                     eventAggregator.GetEvent<ReConnectEvent>().Publish();
                 }
-                else if (!Connected(tcpClient))
+                else if (!Connected(tcpClient) && State != CommunicationStatus.Closed)
                 {
                     try
                     {

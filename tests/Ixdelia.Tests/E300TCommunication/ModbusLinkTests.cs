@@ -82,6 +82,24 @@ namespace Ixdelia.Tests.E300TCommunication
         }
 
         [Fact]
+        public void EveryWaitingCallerIsAnsweredWhenTheQueueOverflows()
+        {
+            // 300 reads at once: more than 200 waiting are dropped, and each dropped caller still gets 1
+            var results = new int[300];
+            using var go = new ManualResetEventSlim();
+            using var done = new CountdownEvent(results.Length);
+            for (int i = 0; i < results.Length; i++)
+            {
+                int n = i;
+                new Thread(() => { go.Wait(); results[n] = _f.Link.Read(P(ParameterCommand.EB_DestPosX)); done.Signal(); }) { IsBackground = true }.Start();
+            }
+            go.Set();
+            Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "a dropped request left its caller waiting");
+            Assert.Contains(1, results);
+            Assert.Contains(0, results);
+        }
+
+        [Fact]
         public void LinkDropsAndComesBack()
         {
             using var dropped = new ManualResetEventSlim();
