@@ -329,6 +329,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
 
                         //加入到面板显示中
                         ProductShowList.Add(NewProduct);
+                        _allWorkpieces?.Add(NewProduct);
 
                         //重排序ID
                         for (int i = 0; i < ProductShowList.Count; i++)
@@ -375,6 +376,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 _productManager.Delete(product.Clone() as Product);
 
                 //从界面移除
+                _allWorkpieces?.Remove(ProductShowList[lastIndex]);
                 ProductShowList.RemoveAt(lastIndex);
 
                 //重排序ID
@@ -600,7 +602,7 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
             {
                 // The full list is captured only once, from whatever ProductShowList holds at the
                 // first filter call. Every later filter starts from that copy, not from the list
-                // currently shown.
+                // currently shown; creating and deleting a product keep the copy in step.
                 _allWorkpieces = new ObservableCollection<Product>(ProductShowList);
             }
 

@@ -1247,6 +1247,9 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                 {
                     if (_bendingMachineService.CurrentProgram != CurrentE300TProduct.BendProgramName)
                     {
+                        // The robot started above is stopped again; the bending machine keeps
+                        // running its other program.
+                        _robotManager.ProgStop();
                         MessageShow(MessageBoxStyle.Warn, "折弯机启动失败，折弯机当前正在加工其他产品，请检查!");
                         return;
                     }
@@ -1316,6 +1319,8 @@ namespace Ixdelia.BendMaster.Module.Production.ViewModels
                         E300tCurrentSelectedPage = 1;
                         E300TCurrentStep = CurrentE300TProduct?.Steps[0];//只是为了显示
                         CurrentOrder = _orderRepository.GetByOrderNumber(CurrentE300TProduct.OrderNumber);
+                        // Re-arms the end-stop check for the newly chosen order, as the first load does.
+                        isReachOrder = false;
                         SubscribeToProductSteps(CurrentE300TProduct);
                         _productManager.Save(CurrentE300TProduct);
                         LoadRetrievalAreaImage();
