@@ -665,15 +665,14 @@ namespace Ixdelia.BendMaster.Infrastructure.Repositories
         {
             // The week here starts on Sunday (DayOfWeek 0), unlike the Monday-based week of
             // GetThisWeekOrderNumbers, so the two "this week" results can differ. Day, Month and
-            // Year compare against SQLite 'now', which is UTC, while Week and Custom use local
-            // dates; near midnight these can pick a different day. Custom throws when either bound
-            // is null.
+            // Year compare against SQLite 'now' taken as local time, as the stored finish times and
+            // the Week and Custom bounds are. Custom throws when either bound is null.
             return range switch
             {
-                TimeRange.ThisYear => "strftime('%Y', FinishedDate) = strftime('%Y', 'now')",
-                TimeRange.ThisMonth => "strftime('%Y-%m', FinishedDate) = strftime('%Y-%m', 'now')",
+                TimeRange.ThisYear => "strftime('%Y', FinishedDate) = strftime('%Y', 'now', 'localtime')",
+                TimeRange.ThisMonth => "strftime('%Y-%m', FinishedDate) = strftime('%Y-%m', 'now', 'localtime')",
                 TimeRange.ThisWeek => $"date(FinishedDate) BETWEEN date('{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek):yyyy-MM-dd}') AND date('{DateTime.Today.AddDays(-(int)DateTime.Today.DayOfWeek + 6):yyyy-MM-dd}')",
-                TimeRange.Today => "date(FinishedDate) = date('now')",
+                TimeRange.Today => "date(FinishedDate) = date('now', 'localtime')",
                 TimeRange.Custom when start.HasValue && end.HasValue =>
                     $"FinishedDate BETWEEN '{start:yyyy-MM-dd HH:mm:ss}' AND '{end:yyyy-MM-dd HH:mm:ss}'",
                 TimeRange.Custom => throw new ArgumentException("Custom range requires both start and end dates."),
