@@ -18,10 +18,10 @@ namespace Ixdelia.BendMaster.Infrastructure.Conveters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Unchecking yields null rather than the parameter, so the source is cleared.
+            // Unchecking leaves the source as it is, so a sibling's new selection is kept.
             if ((bool)value == false)
             {
-                return null;
+                return Binding.DoNothing;
             }
             else
             {
