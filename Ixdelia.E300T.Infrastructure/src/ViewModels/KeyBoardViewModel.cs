@@ -312,6 +312,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModels
                 else
                 {
                     PnEditValue += key?.ToString();
+                    _innerValue += key.ToString();
                 }
             }
             else
@@ -355,8 +356,9 @@ namespace Ixdelia.E300T.Infrastructure.ViewModels
                 }
             }
 
+            // Typed text is checked as entered, not as masked.
             if (parameter.CheckValue != null)
-                CheckCorrect = parameter.CheckValue(_pnEditValue);
+                CheckCorrect = parameter.CheckValue(StrInput ? _innerValue : _pnEditValue);
         }
 
 
@@ -416,7 +418,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModels
                     isFirstInput = false;
 
                 if (parameter.CheckValue != null)
-                    CheckCorrect = parameter.CheckValue(_pnEditValue);
+                    CheckCorrect = parameter.CheckValue(StrInput ? _innerValue : _pnEditValue);
             }
 
         }
