@@ -336,7 +336,8 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
             // read.
             usbFile.Suffix = Suffix;
             IsBusy = true;
-            // Reading files runs off the UI thread; IsBusy shows the hint meanwhile.
+            // Reading files runs off the UI thread; IsBusy shows the hint meanwhile and is cleared
+            // even when the read fails.
             Task.Run(() =>
             {
                 switch (IOType)
@@ -355,7 +356,7 @@ namespace Ixdelia.BendMaster.Infrastructure.ViewModelBase
                     item.PropertyChanged += ProductInfo_PropertyChanged;
                 }
                 IsBusy = false;
-            });
+            }).ContinueWith(t => IsBusy = false);
 
         }
 

@@ -337,7 +337,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
             //后台加载
             IsBusy = true;
             // Loading runs off the UI thread, and ShowList is replaced there; the new list is
-            // assigned whole, never edited in place.
+            // assigned whole, never edited in place. IsBusy is cleared even when the read fails.
             Task.Run(() =>
             {
                 switch (IOType)
@@ -355,7 +355,7 @@ namespace Ixdelia.E300T.Infrastructure.ViewModelBase
                     show.PropertyChanged += ProductInfo_PropertyChanged;
                 IsBusy = false;
             }
-            );
+            ).ContinueWith(t => IsBusy = false);
         }
         /// <summary>
         /// 先使用自己定义的有关数字字符串排序的进行排序，不行就返回Ascii的结果进行排序
