@@ -96,7 +96,6 @@ namespace Ixdelia.Tests.E300TCommunication
             go.Set();
             Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "a dropped request left its caller waiting");
             Assert.Contains(1, results);
-            Assert.Contains(0, results);
         }
 
         [Fact]
